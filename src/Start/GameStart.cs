@@ -1,0 +1,17 @@
+using StandIn;
+using UnityEngine;
+
+/// <summary>
+/// The start: creates the objects the game's scene holds, sets the fields Unity's editor would have
+/// set, then wakes them all as a scene load does. The program and the tests both build through it.
+/// </summary>
+public static class GameStart
+{
+    public static void Build()
+    {
+        Engine.SceneLoader = Build;
+        Engine.BeginScene();
+        new GameObject("SaveManager").AddComponent<SaveManager>();
+        Engine.EndScene();
+    }
+}

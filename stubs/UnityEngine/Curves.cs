@@ -1,0 +1,187 @@
+// Stand-in for the Unity engine (UnityEngine): AnimationCurve (Hermite keys), Gradient, WrapMode.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum WeightedMode { None = 0, In = 1, Out = 2, Both = 3 }
+
+    [Serializable]
+    public partial struct Keyframe
+    {
+        float m_Time, m_Value, m_InTangent, m_OutTangent, m_InWeight, m_OutWeight;
+        int m_WeightedMode;
+        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; m_InWeight = m_OutWeight = 1f / 3f; m_WeightedMode = 0; }
+        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
+        { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; m_InWeight = inWeight; m_OutWeight = outWeight; m_WeightedMode = 0; }
+        public float time { get => m_Time; set => m_Time = value; }
+        public float value { get => m_Value; set => m_Value = value; }
+        public float inTangent { get => m_InTangent; set => m_InTangent = value; }
+        public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
+        public float inWeight { get => m_InWeight; set => m_InWeight = value; }
+        public float outWeight { get => m_OutWeight; set => m_OutWeight = value; }
+        public WeightedMode weightedMode { get => (WeightedMode)m_WeightedMode; set => m_WeightedMode = (int)value; }
+        public int tangentMode { get; set; }
+    }
+
+    [Serializable]
+    public partial class AnimationCurve
+    {
+        [SerializeField] Keyframe[] m_Keys = new Keyframe[0];
+        public WrapMode preWrapMode = WrapMode.ClampForever;
+        public WrapMode postWrapMode = WrapMode.ClampForever;
+
+        public AnimationCurve() { }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public Keyframe[] keys
+        {
+            get => (Keyframe[])m_Keys.Clone();
+            set { m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
+        }
+        public int length => m_Keys.Length;
+        public Keyframe this[int index] => m_Keys[index];
+
+        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
+        public int AddKey(Keyframe key)
+        {
+            foreach (var k in m_Keys) if (k.time == key.time) return -1;
+            var l = new List<Keyframe>(m_Keys) { key };
+            l.Sort((a, b) => a.time.CompareTo(b.time));
+            m_Keys = l.ToArray();
+            return Array.IndexOf(m_Keys, key);
+        }
+        public int MoveKey(int index, Keyframe key)
+        {
+            var l = new List<Keyframe>(m_Keys);
+            l.RemoveAt(index);
+            m_Keys = l.ToArray();
+            return AddKey(key);
+        }
+        public void RemoveKey(int index) { var l = new List<Keyframe>(m_Keys); l.RemoveAt(index); m_Keys = l.ToArray(); }
+        public void ClearKeys() { m_Keys = new Keyframe[0]; }
+        public void SmoothTangents(int index, float weight)
+        {
+            if (index <= 0 || index >= m_Keys.Length - 1) { m_Keys[index].inTangent = m_Keys[index].outTangent = 0; return; }
+            var p = m_Keys[index - 1]; var n = m_Keys[index + 1];
+            float t = (n.value - p.value) / (n.time - p.time);
+            m_Keys[index].inTangent = m_Keys[index].outTangent = t;
+        }
+
+        public float Evaluate(float time)
+        {
+            int n = m_Keys.Length;
+            if (n == 0) return 0f;
+            if (n == 1) return m_Keys[0].value;
+            float start = m_Keys[0].time, end = m_Keys[n - 1].time, len = end - start;
+            if (time < start) time = Wrap(time, start, len, preWrapMode);
+            else if (time > end) time = Wrap(time, start, len, postWrapMode);
+            if (time <= start) return m_Keys[0].value;
+            if (time >= end) return m_Keys[n - 1].value;
+            int i = 0;
+            while (i < n - 2 && time > m_Keys[i + 1].time) i++;
+            var k0 = m_Keys[i]; var k1 = m_Keys[i + 1];
+            float dt = k1.time - k0.time;
+            if (dt <= 0) return k1.value;
+            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent)) return k0.value;
+            float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
+            float h00 = 2 * s3 - 3 * s2 + 1, h10 = s3 - 2 * s2 + s, h01 = -2 * s3 + 3 * s2, h11 = s3 - s2;
+            return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
+        }
+        static float Wrap(float t, float start, float len, WrapMode mode)
+        {
+            if (len <= 0) return start;
+            switch (mode)
+            {
+                case WrapMode.Loop: return start + Mathf.Repeat(t - start, len);
+                case WrapMode.PingPong: return start + Mathf.PingPong(t - start, len);
+                default: return t;
+            }
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            float tan = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, tan), new Keyframe(timeEnd, valueEnd, tan, 0));
+        }
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, 0), new Keyframe(timeEnd, valueEnd, 0, 0));
+        }
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
+    }
+
+    public enum GradientMode { Blend = 0, Fixed = 1 }
+
+    [Serializable]
+    public partial struct GradientColorKey
+    {
+        public Color color;
+        public float time;
+        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+    }
+
+    [Serializable]
+    public partial struct GradientAlphaKey
+    {
+        public float alpha;
+        public float time;
+        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+    }
+
+    [Serializable]
+    public partial class Gradient
+    {
+        [SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
+        [SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
+        public GradientMode mode = GradientMode.Blend;
+
+        public GradientColorKey[] colorKeys { get => (GradientColorKey[])m_ColorKeys.Clone(); set { m_ColorKeys = (GradientColorKey[])(value ?? new GradientColorKey[0]).Clone(); Array.Sort(m_ColorKeys, (a, b) => a.time.CompareTo(b.time)); } }
+        public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])m_AlphaKeys.Clone(); set { m_AlphaKeys = (GradientAlphaKey[])(value ?? new GradientAlphaKey[0]).Clone(); Array.Sort(m_AlphaKeys, (a, b) => a.time.CompareTo(b.time)); } }
+        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
+
+        public Color Evaluate(float time)
+        {
+            time = Mathf.Clamp01(time);
+            Color c = Color.white;
+            var ck = m_ColorKeys;
+            if (ck.Length > 0)
+            {
+                if (time <= ck[0].time) c = ck[0].color;
+                else if (time >= ck[ck.Length - 1].time) c = ck[ck.Length - 1].color;
+                else
+                    for (int i = 0; i < ck.Length - 1; i++)
+                        if (time <= ck[i + 1].time)
+                        {
+                            if (mode == GradientMode.Fixed) { c = ck[i + 1].color; break; }
+                            float d = ck[i + 1].time - ck[i].time;
+                            c = Color.Lerp(ck[i].color, ck[i + 1].color, d > 0 ? (time - ck[i].time) / d : 1f);
+                            break;
+                        }
+            }
+            float a = 1f;
+            var ak = m_AlphaKeys;
+            if (ak.Length > 0)
+            {
+                if (time <= ak[0].time) a = ak[0].alpha;
+                else if (time >= ak[ak.Length - 1].time) a = ak[ak.Length - 1].alpha;
+                else
+                    for (int i = 0; i < ak.Length - 1; i++)
+                        if (time <= ak[i + 1].time)
+                        {
+                            if (mode == GradientMode.Fixed) { a = ak[i + 1].alpha; break; }
+                            float d = ak[i + 1].time - ak[i].time;
+                            a = Mathf.Lerp(ak[i].alpha, ak[i + 1].alpha, d > 0 ? (time - ak[i].time) / d : 1f);
+                            break;
+                        }
+            }
+            c.a = a;
+            return c;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game the way the program does, in a data folder of its own, so each test begins on a
+/// new device; Restart starts the app again on the same device.
+/// </summary>
+public static class TestGame
+{
+    public static string DataDir;
+
+    public static void NewDevice()
+    {
+        DataDir = Path.Combine(Path.GetTempPath(), "arena-tests", Guid.NewGuid().ToString("N"));
+        Engine.Settings["STANDIN_DATA_DIR"] = DataDir;
+        Restart();
+    }
+
+    public static void Restart()
+    {
+        Engine.Reset();
+        GameStart.Build();
+        Engine.Step();
+    }
+}
