@@ -1,0 +1,9 @@
+namespace DalraVo.TransportLayer
+{
+    public enum IAPServerValidationResult
+    {
+        VERIFIED,
+        FAILED,
+        PENDING
+    }
+}
