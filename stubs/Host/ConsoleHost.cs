@@ -21,6 +21,8 @@ namespace StandIn
             Add("key", "key KEY: press a key for one frame", Key);
             Add("screen", "screen: print what is on the screen", a => ScreenPrinter(Out));
             Add("quit", "quit: leave", a => s_Quit = true);
+            Add("pause", "pause: the app goes to the background (OnApplicationPause(true))", a => Engine.SetPaused(true));
+            Add("resume", "resume: the app comes back (OnApplicationPause(false))", a => Engine.SetPaused(false));
             Add("help", "help: list the commands", a => { foreach (var k in new SortedSet<string>(Commands.Keys, StringComparer.OrdinalIgnoreCase)) Out.WriteLine("  " + (Help.TryGetValue(k, out var h) ? h : k)); });
         }
 
@@ -43,6 +45,7 @@ namespace StandIn
                 if (line == null) break;
                 Execute(line);
                 Out.Flush();
+                if (Application.isQuitting) { Out.WriteLine("[device] the app quit"); break; }
             }
             Out.Flush();
         }

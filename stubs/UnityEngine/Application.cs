@@ -43,6 +43,8 @@ namespace UnityEngine
         public static event Action quitting;
         public static event Func<bool> wantsToQuit;
         public static event Action<bool> focusChanged;
+        internal static void RaiseFocus(bool focus) { try { focusChanged?.Invoke(focus); } catch (Exception e) { Debug.LogException(e); } }
+        public static void SimulateLowMemory() { try { lowMemory?.Invoke(); } catch (Exception e) { Debug.LogException(e); } }
         internal static void RaiseLog(string condition, string stack, LogType type)
         {
             try { logMessageReceived?.Invoke(condition, stack, type); logMessageReceivedThreaded?.Invoke(condition, stack, type); } catch { }
@@ -107,6 +109,7 @@ namespace UnityEngine
         public static void Quit(int exitCode)
         {
             if (s_Quit) return;
+            if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
             s_Quit = true;
             try { quitting?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
             foreach (var go in Engine.LiveObjects()) foreach (var c in go.m_Components.ToArray()) if (c is MonoBehaviour) Messages.Send(c, "OnApplicationQuit");
@@ -232,6 +235,7 @@ namespace UnityEngine
         public static void ForceUpdate()
         {
             s_Values = null;
+            BeforeFetchFromServer?.Invoke();
             Engine.Post(() => { try { Updated?.Invoke(); Completed?.Invoke(true, true, 200); } catch (Exception e) { Debug.LogException(e); } });
         }
         public static bool WasLastUpdatedFromServer() => s_Values != null && s_Values.Count > 0;

@@ -358,6 +358,7 @@ namespace StandIn
             lock (Logs) Logs.Clear();
             OpenedUrls.Clear();
             Application.ResetState();
+            RemoteSettings.ResetState();
         }
 
         public static void LoadScene()
@@ -459,5 +460,14 @@ namespace StandIn
     public static partial class Engine
     {
         public static void SetNetwork(NetworkReachability reachability) => Application.SetNetwork(reachability);
+
+        // The app goes to the background (true) or comes back (false): OnApplicationFocus and OnApplicationPause on every behaviour.
+        public static void SetPaused(bool paused)
+        {
+            Application.RaiseFocus(!paused);
+            foreach (var go in LiveObjects())
+                foreach (var c in go.m_Components.ToArray())
+                    if (c is MonoBehaviour && !c.m_Destroyed) { Messages.Send(c, "OnApplicationFocus", !paused); Messages.Send(c, "OnApplicationPause", paused); }
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace UnityEngine
                 foreach (var t in stack)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly) continue;
+                        if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                         bool engine = t.Assembly == Cloner.EngineAssembly;
                         if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
                         if (engine && typeof(Object).IsAssignableFrom(t) && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;

@@ -188,7 +188,7 @@ namespace UnityEngine
                 {
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly) continue;
+                        if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                         if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                         bool engine = t.Assembly == EngineAssembly;
                         if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
