@@ -173,7 +173,7 @@ public class GalroMexSDKManager : MonoBehaviour
             GarletraUtils.Log("加载节点广告失败:" + nodeIndex + " error:" + args.Message);
             PostEvent("插屏广告", "拉取失败");
             TrackEvent("Interstital", "load_fail");
-            Invoke("RequestLevelWinInterstital", 3);
+            Invoke("RequestInterstitalImage", 3);
         };
         interstitial.OnAdOpening += (sender, args) =>
         {
@@ -184,8 +184,8 @@ public class GalroMexSDKManager : MonoBehaviour
         interstitial.OnAdClosed += (sender, args) =>
         {
             GarletraUtils.Log("关闭广告节点:" + nodeIndex);
-            Invoke("ShowfullVideo", 1);
-            Invoke("RequestLevelWinInterstital", 3);
+            Invoke("ShowInterstitalVideo", 1);
+            Invoke("RequestInterstitalImage", 3);
         };
         interstitial.CreateChannelAds(nodeIndex);
     }
@@ -231,7 +231,7 @@ public class GalroMexSDKManager : MonoBehaviour
             GarletraUtils.Log("加载节点广告失败:" + args.Message);
             PostEvent("激励视频", "拉取失败");
             TrackEvent("RewardVideo", "load_fail");
-            Invoke("RequestFreeCoinRewardVideo", 3);
+            Invoke("RequestRewardVideo", 3);
             RewardVideoCallback(false);
             RewardVideoCallback2(false);
         };
@@ -245,8 +245,8 @@ public class GalroMexSDKManager : MonoBehaviour
         {
             GarletraUtils.Log("关闭广告节点:" + args);
 
-            Invoke("ShowfullVideo", 1);
-            Invoke("RequestFreeCoinRewardVideo", 3);
+            Invoke("ShowInterstitalVideo", 1);
+            Invoke("RequestRewardVideo", 3);
             // Closing counts as success for the first pair whether or not OnAdRewarded fired
             // before it.
             RewardVideoCallback(true);
@@ -356,7 +356,7 @@ public class GalroMexSDKManager : MonoBehaviour
             GarletraUtils.Log("加载节点广告失败:" + args.Message + " error:" + args.Message);
             PostEvent("原生广告", "拉取失败");
             TrackEvent("NativeAd", "load_fail");
-            Invoke("RequestFullVideo", 3);
+            Invoke("RequestNativeAd", 3);
         };
         nativeAd.OnAdOpening += (sender, args) =>
         {

@@ -12,6 +12,8 @@ public static class GameStart
         Engine.SceneLoader = Build;
         Engine.BeginScene();
         new GameObject("SaveManager").AddComponent<SaveManager>();
+        new GameObject("GalroMexSDKManager").AddComponent<GalroMexSDKManager>();
+        new GameObject("IAPHandler").AddComponent<IAPHandler>();
         Engine.EndScene();
     }
 }
