@@ -112,7 +112,7 @@ public class AnalyticUtility
         TransportLayer.AnalyticManager.SendEvent(eventName, (float)value);
     }
 
-    public static void SendEvent(string eventName, AnalyticPlatform[] platforms)
+    public static void SendEvent(string eventName, params AnalyticPlatform[] platforms)
     {
         TransportLayer.AnalyticManager.SendEvent(eventName, platforms);
     }

@@ -1,6 +1,6 @@
 using DalraVo.PlayerPrefsPlus;
 using DalraVo.TransportLayer;
-using DalraVo.TransportLayer.TransportLayer;
+using static DalraVo.TransportLayer.TransportLayer;
 using DalraVo.XUIPlus;
 using DG.Tweening;
 using Spine;

@@ -11,6 +11,7 @@ public static class GameStart
     {
         Engine.SceneLoader = Build;
         Engine.BeginScene();
+        new GameObject("TransportLayer").AddComponent<DalraVo.TransportLayer.TransportLayer>();
         new GameObject("SaveManager").AddComponent<SaveManager>();
         Engine.EndScene();
     }

@@ -324,7 +324,7 @@ namespace DalraVo.TransportLayer.Production
 
             try
             {
-                AnalyticManager.SendEvent(eventName, new AnalyticPlatform[] { AnalyticPlatform.GameAnalytics, AnalyticPlatform.Firebase, AnalyticPlatform.Facebook });
+                TransportLayer.AnalyticManager.SendEvent(eventName, new AnalyticPlatform[] { AnalyticPlatform.GameAnalytics, AnalyticPlatform.Firebase, AnalyticPlatform.Facebook });
 
             }
             catch (Exception e)

@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Linq;
+using DalraVo.TransportLayer;
+using StandIn;
+using StandIn.Services;
+using Xunit;
+
+public class TransportTests
+{
+    public TransportTests() { TestGame.NewDevice(); }
+
+    static string Rewarded => TransportLayer.MoPubAdManagerConfig.RewardedAdUnits[0].id;
+    static string Interstitial => TransportLayer.MoPubAdManagerConfig.InterstitialAdUnits[0].id;
+
+    [Fact]
+    public void AdsLoadPlayAndEndRewardedWithRewardAndInterstitialWithClose()
+    {
+        var results = new List<string>();
+        TransportLayer.AdManager.OnRewardedVideoShowEvent += (unit, from, result) => results.Add(from + " " + result);
+        TransportLayer.AdManager.OnInterstitialShowEvent += (unit, result) => results.Add("interstitial " + result);
+        int start = AdNetwork.Log.Count;
+
+        TransportLayer.AdManager.RequestRewardedVideo(Rewarded);
+        TransportLayer.AdManager.RequestInterstitialAd(Interstitial);
+        Engine.Step();
+        Assert.True(TransportLayer.AdManager.HasRewardedVideo(Rewarded));
+        Assert.True(TransportLayer.AdManager.IsInterstitialReady(Interstitial));
+
+        TransportLayer.AdManager.ShowRewardedVideo(Rewarded, "test");
+        Assert.False(TransportLayer.AdManager.HasRewardedVideo(Rewarded));
+        Engine.Run(AdNetwork.PlaySeconds + 0.1f);
+        TransportLayer.AdManager.ShowInterstitialAd(Interstitial);
+        Engine.Run(AdNetwork.PlaySeconds + 0.1f);
+
+        Assert.Equal(new[] { "load " + Rewarded, "load " + Interstitial, "fill " + Rewarded, "fill " + Interstitial,
+            "show " + Rewarded, "end " + Rewarded, "show " + Interstitial, "end " + Interstitial }, AdNetwork.Log.Skip(start));
+        Assert.Equal(new[] { "test REWARD", "interstitial CLOSE" }, results);
+        Assert.False(TransportLayer.AdManager.HasRewardedVideo(Rewarded));
+    }
+
+    [Fact]
+    public void WithNoFillNothingIsReadyAndAShowFails()
+    {
+        Engine.Settings["STANDIN_ADS_NOFILL"] = "1";
+        try
+        {
+            var results = new List<AdResult>();
+            TransportLayer.AdManager.OnRewardedVideoShowEvent += (unit, from, result) => results.Add(result);
+            TransportLayer.AdManager.RequestRewardedVideo(Rewarded);
+            Engine.Step();
+            Assert.False(TransportLayer.AdManager.HasRewardedVideo(Rewarded));
+
+            TransportLayer.AdManager.ShowRewardedVideo(Rewarded, "test");
+            Engine.Step();
+            Assert.Equal(new[] { AdResult.FAIL }, results);
+        }
+        finally { Engine.Settings.Remove("STANDIN_ADS_NOFILL"); }
+    }
+
+    [Fact]
+    public void AdUtilityCountsOnlyFinishedAdsIntoTheSave()
+    {
+        AdUtility.HandleRewardedAdShow(Rewarded, AdUtility.Revive, AdResult.REWARD);
+        AdUtility.HandleRewardedAdShow(Rewarded, AdUtility.Revive, AdResult.FAIL);
+        AdUtility.HandleInterstitialAdShow(Interstitial, AdResult.CLOSE);
+        AdUtility.HandleInterstitialAdShow(Interstitial, AdResult.CLOSE);
+        AdUtility.HandleInterstitialAdShow(Interstitial, AdResult.FAIL);
+
+        TestGame.Restart();
+
+        Assert.Equal(1, SaveManager.Instance.state.rewardedCount);
+        Assert.Equal(2, SaveManager.Instance.state.interstitialCount);
+    }
+
+    [Fact]
+    public void AnalyticsEventsReachTheirPlatformsWithTheirParameters()
+    {
+        AnalyticUtility.SendEvent("UI_Popup_Test");
+        AnalyticUtility.SendEvent("AD_Test", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("GD_Test", new AnalyticPlatform[1]);
+        AnalyticUtility.LogUI_ButtonEvent("RevivePopup", "Yes", "Ninja");
+        AnalyticUtility.LogGD_PlayerEvent("Best", "Kills", "", 12);
+
+        string[] PlatformsOf(string name) => Analytics.Events.Where(e => e.Name == name).Select(e => e.Platform).ToArray();
+        Assert.Equal(new[] { "GameAnalytics", "Firebase", "Facebook" }, PlatformsOf("UI_Popup_Test"));
+        Assert.Equal(new[] { "Facebook", "Firebase", "GameAnalytics" }, PlatformsOf("AD_Test"));
+        Assert.Equal(new[] { "GameAnalytics" }, PlatformsOf("GD_Test"));
+        var button = Analytics.Events.First(e => e.Name == AnalyticUtility.EventLabel.UIButtonLabel);
+        Assert.Equal(new Dictionary<string, object> { { "ScreenType", "RevivePopup" }, { "ButtonName", "Yes" }, { "SkinName", "Ninja" } }, button.Parameters);
+        var best = Analytics.Events.First(e => e.Name == AnalyticUtility.EventLabel.GDPlayerLabel);
+        Assert.Equal(12f, best.Value);
+        Assert.Equal("Kills", best.Parameters["Stats"]);
+    }
+
+    [Fact]
+    public void ScalesRecordTheHighestStepReached()
+    {
+        AnalyticUtility.SetCustomDimension01(12, AnalyticUtility.KillDimension);
+        AnalyticUtility.SetCustomDimension(AnalyticUtility.PropertyLabel.ScorePropertyLabel, 99, AnalyticUtility.ScoreDimension);
+        AdUtility.HandleRewardedAdShow(Rewarded, AdUtility.Revive, AdResult.REWARD);
+
+        Assert.Equal("Kills_10", Analytics.UserProperties["GameAnalytics/CustomDimension01"]);
+        Assert.Equal("Score_0", Analytics.UserProperties["Firebase/Score"]);
+        Assert.Equal("1", Analytics.UserProperties["Facebook/Rewarded"]);
+        Assert.Contains(Analytics.Events, e => e.Name == "AT_Rewarded_1" && e.Platform == "Facebook");
+    }
+
+    [Fact]
+    public void EachLaunchCountsASession()
+    {
+        Assert.Equal(1, SessionCounter.SessionCount);
+        TestGame.Restart();
+        TestGame.Restart();
+        Assert.Equal(3, SessionCounter.SessionCount);
+    }
+}
