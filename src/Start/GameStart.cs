@@ -11,6 +11,7 @@ public static class GameStart
     {
         Engine.SceneLoader = Build;
         Engine.BeginScene();
+        new GameObject("TransportLayer").AddComponent<DalraVo.TransportLayer.TransportLayer>();
         new GameObject("SaveManager").AddComponent<SaveManager>();
         new GameObject("GalroMexSDKManager").AddComponent<GalroMexSDKManager>();
         new GameObject("IAPHandler").AddComponent<IAPHandler>();
