@@ -5,19 +5,12 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-        public virtual bool IsActive() => isActiveAndEnabled;
-    }
+    public abstract class UIBehaviour : MonoBehaviour { }
 
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
         public int pixelDragThreshold = 10;
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-
         protected virtual void OnEnable() { if (current == null) current = this; }
         protected virtual void OnDisable() { if (current == this) current = null; }
     }
@@ -37,7 +30,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public InputButton button { get; set; }
         public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; }
     }
 
     public interface IEventSystemHandler { }

@@ -21,11 +21,7 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        [SerializeField] bool m_Maskable = true;
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Text : MaskableGraphic
     {
@@ -55,9 +51,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         [SerializeField] Texture m_Texture;
-        [SerializeField] Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
-
         public Texture texture { get => m_Texture; set => m_Texture = value; }
-        public Rect uvRect { get => m_UVRect; set => m_UVRect = value; }
     }
 }
