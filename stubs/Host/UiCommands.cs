@@ -30,17 +30,19 @@ namespace StandIn
     {
         static readonly Dictionary<GameObject, PointerEventData> s_Held = new Dictionary<GameObject, PointerEventData>();
 
+#pragma warning disable CA2255 // registers the commands before the host runs
         [ModuleInitializer]
         internal static void Init()
         {
             ConsoleHost.Add("tap", "tap NAME: touch and lift the active object NAME (a click), then one frame", a => { var go = Target(a); Down(go); Up(go); Engine.Step(); });
             ConsoleHost.Add("hold", "hold NAME: touch NAME and keep the finger down, then one frame", a => { Down(Target(a)); Engine.Step(); });
-            ConsoleHost.Add("release", "release NAME: lift the finger from NAME (a click when it went down there), then one frame", a => { Up(Target(a)); Engine.Step(); });
+            ConsoleHost.Add("release", "release NAME: lift the finger from NAME (a click when it went down there), then one frame", a => { Up(s_Held.Keys.LastOrDefault(g => g.name == string.Join(" ", a)) ?? Target(a)); Engine.Step(); });
             ConsoleHost.Add("type", "type NAME TEXT...: set the input field NAME's text, then end the edit", Type);
             ConsoleHost.Add("stick", "stick X Y: push the joystick (-1..1 each), stick 0 0 lets go", Stick);
             ConsoleHost.ScreenPrinter = Print;
             Engine.ResetHandlers += () => { s_Held.Clear(); InputState.Stick = Vector2.zero; EventSystem.current = null; };
         }
+#pragma warning restore CA2255
 
         // The active object of that name drawn on top: the last one in hierarchy order.
         static GameObject Target(string[] a)
@@ -49,8 +51,8 @@ namespace StandIn
             var name = string.Join(" ", a);
             var found = Ordered().LastOrDefault(g => g.name == name);
             if (found != null) return found;
-            var some = Ordered().Where(g => Handlers<IEventSystemHandler>(g).Any()).Select(g => g.name).Distinct().Take(12);
-            throw new ArgumentException("no active object named '" + name + "'; clickable: " + string.Join(", ", some));
+            var some = string.Join(", ", Ordered().Where(g => Handlers<IEventSystemHandler>(g).Any()).Select(g => g.name).Distinct().Take(12));
+            throw new ArgumentException("no active object named '" + name + "'; clickable: " + (some.Length > 0 ? some : "(none)"));
         }
 
         static IEnumerable<GameObject> Ordered()
@@ -116,7 +118,7 @@ namespace StandIn
         {
             if (a.Length < 1) throw new ArgumentException("usage: type NAME TEXT...");
             var field = Target(new[] { a[0] }).GetComponentInChildren<InputField>();
-            if (field == null) throw new ArgumentException("'" + a[0] + "' has no input field");
+            if (field == null || !field.interactable) throw new ArgumentException("'" + a[0] + "' has no input field to type in");
             field.text = string.Join(" ", a.Skip(1));
             field.onEndEdit.Invoke(field.text);
             Engine.Step();

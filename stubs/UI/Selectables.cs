@@ -28,7 +28,8 @@ namespace UnityEngine.UI
         public Transition transition { get => m_Transition; set { m_Transition = value; Apply(); } }
         public SpriteState spriteState { get => m_SpriteState; set { m_SpriteState = value; Apply(); } }
         public bool interactable { get => m_Interactable; set { m_Interactable = value; Apply(); } }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+        // As the editor sets it when the control is added: the object's own graphic.
+        public Image image { get => (m_TargetGraphic ??= GetComponent<Graphic>()) as Image; set => m_TargetGraphic = value; }
         public bool isPressed => m_Pressed && IsInteractable();
 
         public virtual bool IsInteractable() => m_Interactable;
