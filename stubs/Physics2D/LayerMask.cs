@@ -1,0 +1,34 @@
+// Stand-in for Unity's LayerMask (UnityEngine) and the project's layer names (StandIn.Layers: the start defines the user layers).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial struct LayerMask
+    {
+        int m_Mask;
+        public int value { get => m_Mask; set => m_Mask = value; }
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+
+        public static int NameToLayer(string layerName) => StandIn.Layers.s_Names.TryGetValue(layerName ?? "", out var l) ? l : -1;
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
+            return mask;
+        }
+    }
+}
+
+namespace StandIn
+{
+    // The layer names of the project's settings: Unity's built-in ones, plus those the start defines.
+    public static class Layers
+    {
+        internal static readonly Dictionary<string, int> s_Names = new Dictionary<string, int>
+        {
+            ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5,
+        };
+        public static void Define(int layer, string name) => s_Names[name] = layer;
+    }
+}
