@@ -1,5 +1,4 @@
 // Stand-in for Unity's 2D colliders (UnityEngine): Collider2D, CircleCollider2D and BoxCollider2D, and the world shapes Physics2D tests.
-
 namespace UnityEngine
 {
     public partial class Collider2D : Behaviour
