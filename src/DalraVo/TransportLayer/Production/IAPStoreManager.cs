@@ -58,6 +58,21 @@ namespace DalraVo.TransportLayer.Production
 
         public void Initialize(MonoBehaviour container, IAPServerValidatorSettings validatorSettings, IAPStoreCatalog storeCatalog)
         {
+            this.container = container;
+            this.storeCatalog = storeCatalog;
+
+            IAPServerValidator = new IAPServerValidator();
+            IAPServerValidator.Initialize(validatorSettings);
+
+            waitForPendingInterval = new WaitForSeconds(CHECK_PENDING_PRODUCTS_INTERVAL);
+            waitForOneSecond = new WaitForSeconds(1);
+            validator = new CrossPlatformValidator(GooglePlayTangle.Data(), AppleTangle.Data(), Application.identifier);
+
+            builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+            foreach (var product in storeCatalog.productList)
+                builder.AddProduct(product.id, product.type);
+
+            UnityPurchasing.Initialize(this, builder);
         }
 
         public bool IsInitialized()

@@ -1,0 +1,10 @@
+namespace DalraVo.TransportLayer
+{
+    public enum PurchaseStatus
+    {
+        NotPurchased,
+        Pending,
+        Purchased,
+        Invalid
+    }
+}
