@@ -1,0 +1,14 @@
+// Stand-in for TextMesh Pro (TMPro) on the host's screen listing: a TMP text shows its text like a UI Text.
+using System.Runtime.CompilerServices;
+
+namespace TMPro
+{
+    static class TMP_ScreenText
+    {
+#pragma warning disable CA2255 // registers the describer before the host runs
+        [ModuleInitializer]
+        internal static void Init()
+            => StandIn.ScreenText.Describers.Add(c => c is TMP_Text t && t.enabled && t.text.Length > 0 ? "\"" + t.text.Replace("\n", " | ") + "\"" : null);
+#pragma warning restore CA2255
+    }
+}
