@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using StandIn;
 using Xunit;
 
@@ -22,6 +23,9 @@ public static class TestGame
 
     public static void Restart()
     {
+        // A new process: the consent service's static events start without the last run's listeners.
+        foreach (var f in typeof(DalraVo.GDPRService.GDPRService).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
         Engine.Reset();
         GameStart.Build();
         Engine.Step();

@@ -15,6 +15,8 @@ public static class GameStart
         new GameObject("SaveManager").AddComponent<SaveManager>();
         new GameObject("GalroMexSDKManager").AddComponent<GalroMexSDKManager>();
         new GameObject("IAPHandler").AddComponent<IAPHandler>();
+        var gdpr = GDPRStart.Build();
         Engine.EndScene();
+        gdpr.Initialize();
     }
 }

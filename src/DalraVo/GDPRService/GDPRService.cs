@@ -364,7 +364,7 @@ namespace DalraVo.GDPRService
 
         private void ShowConsentDialog()
         {
-            if (advertisingId.Equals("NA"))
+            if ("NA".Equals(advertisingId))
             {
                 OnConsentGiven();
                 OnUserBlockChanged?.Invoke(false);
