@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro) on the host's screen listing: a TMP text shows its text like a UI Text.
+// Stand-in for TextMesh Pro (TMPro) on the host's screen listing: a TMP text shows its text like a UI Text, a TMP input field its typed text.
 using System.Runtime.CompilerServices;
 
 namespace TMPro
@@ -8,7 +8,8 @@ namespace TMPro
 #pragma warning disable CA2255 // registers the describer before the host runs
         [ModuleInitializer]
         internal static void Init()
-            => StandIn.ScreenText.Describers.Add(c => c is TMP_Text t && t.enabled && t.text.Length > 0 ? "\"" + t.text.Replace("\n", " | ") + "\"" : null);
+            => StandIn.ScreenText.Describers.Add(c => c is TMP_Text t && t.enabled && t.text.Length > 0 ? "\"" + t.text.Replace("\n", " | ") + "\""
+                : c is TMP_InputField f ? "[input \"" + f.text + "\"]" : null);
 #pragma warning restore CA2255
     }
 }
