@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public static class ShortcutExtensions
+    public static partial class ShortcutExtensions
     {
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => DOTween.To(() => target.localScale, x => target.localScale = x, endValue, duration).SetTarget(target);
