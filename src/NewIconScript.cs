@@ -17,7 +17,7 @@ public class NewIconScript : MonoBehaviour {
 			gameObject.SetActive(false);
 		}
 		
-		if(thisSkin.isChristmasEventSkin && GameManager.Instance.activeGameEvent == GameManager.GameEventType.None)
+		if(thisSkin.isChristmasEventSkin && GameManager.Instance.activeGameEvent == GameManager.GameEvent.None)
 		{
 			gameObject.SetActive(false);
 		}
