@@ -27,10 +27,11 @@ public class ChannelTests : IDisposable
     public void RewardedVideoAnswersSuccessOnCloseOnceAndTheSkinPairOnlyWithIsSkins()
     {
         string answers = "";
-        Sdk.WatchRewardVideo(() => answers += "ok", () => answers += "fail");
+        bool rewarded = false;
+        Sdk.WatchRewardVideo(() => { answers += "ok"; rewarded = GalroMexSDKManager.isAdClose; }, () => answers += "fail");
         Engine.Step();
         Assert.Equal("ok", answers);
-        Assert.True(GalroMexSDKManager.isAdClose);
+        Assert.True(rewarded);
 
         Sdk.WatchRewardVideo2(() => answers += " ok2", () => answers += " fail2", false);
         Engine.Step();

@@ -14,8 +14,8 @@ public class SaveTests
     {
         Assert.True(PlayerPrefs.HasKey("save"));
         Assert.True(State.isFirstPlay);
-        Assert.Null(State.equippedSkinName);
-        Assert.Empty(State.skinsStatus);
+        Assert.Equal(GameManager.Instance.defaultSkinNameList[0], State.equippedSkinName);
+        Assert.DoesNotContain(State.skinsStatus, s => !s.isLocked);
 
         SaveManager.Instance.SetFirstPlay(false);
         TestGame.Restart();

@@ -108,7 +108,7 @@ public class StoreTests : IDisposable
 
         Assert.Equal(status, catalog.productList[0].purchaseStatus);
         Assert.Equal(new[] { "initialized", "pending coins_100", lastEvent }, events);
-        Assert.Equal(new[] { "IAP_coins_100_Success_Client", analytic }, Analytics.Events.Select(e => e.Name).Distinct());
+        Assert.Equal(new[] { "IAP_coins_100_Success_Client", analytic }, Analytics.Events.Select(e => e.Name).Where(n => n.StartsWith("IAP_")).Distinct());
     }
 
     [Fact]

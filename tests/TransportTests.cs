@@ -15,6 +15,7 @@ public class TransportTests
     [Fact]
     public void AdsLoadPlayAndEndRewardedWithRewardAndInterstitialWithClose()
     {
+        Engine.Step();
         var results = new List<string>();
         TransportLayer.AdManager.OnRewardedVideoShowEvent += (unit, from, result) => results.Add(from + " " + result);
         TransportLayer.AdManager.OnInterstitialShowEvent += (unit, result) => results.Add("interstitial " + result);

@@ -1,9 +1,12 @@
+using DalraVo.GDPRService;
 using StandIn;
 using UnityEngine;
 
 /// <summary>
-/// The start: creates the objects the game's scene holds, sets the fields Unity's editor would have
-/// set, then wakes them all as a scene load does. The program and the tests both build through it.
+/// The start: loads the scenes as the built game does. The loader scene holds the channel SDK manager, which
+/// keeps itself for the whole run and creates its ad clients one frame after it wakes; then the game's scene
+/// (GameScene) is created with the fields Unity's editor would have set and woken in the order it was saved in.
+/// The program and the tests both build through it.
 /// </summary>
 public static class GameStart
 {
@@ -11,11 +14,18 @@ public static class GameStart
     {
         Engine.SceneLoader = Build;
         Engine.BeginScene();
-        new GameObject("TransportLayer").AddComponent<DalraVo.TransportLayer.TransportLayer>();
-        new GameObject("SaveManager").AddComponent<SaveManager>();
         new GameObject("GalroMexSDKManager").AddComponent<GalroMexSDKManager>();
-        new GameObject("IAPHandler").AddComponent<IAPHandler>();
-        var gdpr = GDPRStart.Build();
+        Engine.EndScene();
+        Engine.Step();
+
+        Engine.BeginScene();
+        var scene = new GameScene();
+        scene.Managers();
+        scene.Canvases();
+        scene.World();
+        scene.Tune();
+        scene.Pools();
+        GDPRService gdpr = GDPRStart.Build();
         Engine.EndScene();
         gdpr.Initialize();
     }

@@ -33,14 +33,21 @@ namespace UnityEngine.Events
                 5 => new object[] { boolArgument },
                 _ => eventArgs,
             };
+            // A method without parameters takes an event with arguments too (the inspector's "void" listeners).
+            if (Call(args) || argumentKind == 0 && args.Length > 0 && Call(Array.Empty<object>())) return;
+            Debug.LogError("UnityEvent: no method " + methodName + " with " + args.Length + " argument(s) on " + target);
+        }
+
+        bool Call(object[] args)
+        {
             foreach (var m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 if (m.Name != methodName || m.GetParameters().Length != args.Length) continue;
                 try { m.Invoke(target, args); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, target); }
-                return;
+                return true;
             }
-            Debug.LogError("UnityEvent: no method " + methodName + " with " + args.Length + " argument(s) on " + target);
+            return false;
         }
     }
 
