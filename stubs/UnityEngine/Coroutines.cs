@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         double m_WaitUntil = -1;
         public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
         // Used only when game code polls it by hand; the scheduler keeps its own wake time per coroutine.
         public override bool keepWaiting
         {
@@ -83,9 +82,6 @@ namespace UnityEngine
         Action<AsyncOperation> m_Completed;
         public AsyncOperation() { }
         public bool isDone { get => m_IsDone; protected set { if (value) MarkDone(); else m_IsDone = false; } }
-        public float progress { get => m_IsDone ? 1f : m_Progress; protected set => m_Progress = value; }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         // Completion may be reported from any thread; the completed event is raised on the main loop.
         public void MarkDone()
         {
@@ -96,11 +92,6 @@ namespace UnityEngine
                 m_Progress = 1f;
             }
             StandIn.Engine.Post(() => { var c = m_Completed; m_Completed = null; c?.Invoke(this); });
-        }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) StandIn.Engine.Post(() => value?.Invoke(this)); else m_Completed += value; }
-            remove { m_Completed -= value; }
         }
         internal static AsyncOperation Done() { var a = new AsyncOperation(); a.m_IsDone = true; a.m_Progress = 1f; return a; }
     }
@@ -242,15 +233,6 @@ namespace StandIn
             if (co == null || co.m_Owner != owner) return;
             Finish(co);
         }
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            if (routine == null) return;
-            foreach (var co in owner.m_Coroutines.ToArray()) if (co.m_Root == routine) Finish(co);
-        }
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (var co in owner.m_Coroutines.ToArray()) if (co.m_MethodName == methodName) Finish(co);
-        }
         internal static void StopAll(MonoBehaviour owner)
         {
             if (owner.m_Coroutines.Count == 0) return;
@@ -270,11 +252,6 @@ namespace StandIn
         {
             foreach (var e in s_Invokes) if (e.owner == (object)owner && (name == null || e.name == name)) e.cancelled = true;
             s_Invokes.RemoveAll(e => e.cancelled);
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (var e in s_Invokes) if (!e.cancelled && e.owner == (object)owner && (name == null || e.name == name)) return true;
-            return false;
         }
         static void RunInvokes()
         {

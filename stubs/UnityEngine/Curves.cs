@@ -4,8 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-    public enum WeightedMode { None = 0, In = 1, Out = 2, Both = 3 }
+    public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 
     [Serializable]
     public partial struct Keyframe
@@ -15,16 +14,10 @@ namespace UnityEngine
         public Keyframe(float time, float value) : this(time, value, 0, 0) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; m_InWeight = m_OutWeight = 1f / 3f; m_WeightedMode = 0; }
-        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
-        { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; m_InWeight = inWeight; m_OutWeight = outWeight; m_WeightedMode = 0; }
         public float time { get => m_Time; set => m_Time = value; }
         public float value { get => m_Value; set => m_Value = value; }
         public float inTangent { get => m_InTangent; set => m_InTangent = value; }
         public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
-        public float inWeight { get => m_InWeight; set => m_InWeight = value; }
-        public float outWeight { get => m_OutWeight; set => m_OutWeight = value; }
-        public WeightedMode weightedMode { get => (WeightedMode)m_WeightedMode; set => m_WeightedMode = (int)value; }
-        public int tangentMode { get; set; }
     }
 
     [Serializable]
@@ -44,32 +37,6 @@ namespace UnityEngine
         }
         public int length => m_Keys.Length;
         public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            foreach (var k in m_Keys) if (k.time == key.time) return -1;
-            var l = new List<Keyframe>(m_Keys) { key };
-            l.Sort((a, b) => a.time.CompareTo(b.time));
-            m_Keys = l.ToArray();
-            return Array.IndexOf(m_Keys, key);
-        }
-        public int MoveKey(int index, Keyframe key)
-        {
-            var l = new List<Keyframe>(m_Keys);
-            l.RemoveAt(index);
-            m_Keys = l.ToArray();
-            return AddKey(key);
-        }
-        public void RemoveKey(int index) { var l = new List<Keyframe>(m_Keys); l.RemoveAt(index); m_Keys = l.ToArray(); }
-        public void ClearKeys() { m_Keys = new Keyframe[0]; }
-        public void SmoothTangents(int index, float weight)
-        {
-            if (index <= 0 || index >= m_Keys.Length - 1) { m_Keys[index].inTangent = m_Keys[index].outTangent = 0; return; }
-            var p = m_Keys[index - 1]; var n = m_Keys[index + 1];
-            float t = (n.value - p.value) / (n.time - p.time);
-            m_Keys[index].inTangent = m_Keys[index].outTangent = t;
-        }
 
         public float Evaluate(float time)
         {
@@ -102,21 +69,12 @@ namespace UnityEngine
             }
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float tan = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, tan), new Keyframe(timeEnd, valueEnd, tan, 0));
-        }
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, 0), new Keyframe(timeEnd, valueEnd, 0, 0));
         }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
     }
-
-    public enum GradientMode { Blend = 0, Fixed = 1 }
 
     [Serializable]
     public partial struct GradientColorKey
@@ -139,49 +97,9 @@ namespace UnityEngine
     {
         [SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
         [SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-        public GradientMode mode = GradientMode.Blend;
 
         public GradientColorKey[] colorKeys { get => (GradientColorKey[])m_ColorKeys.Clone(); set { m_ColorKeys = (GradientColorKey[])(value ?? new GradientColorKey[0]).Clone(); Array.Sort(m_ColorKeys, (a, b) => a.time.CompareTo(b.time)); } }
         public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])m_AlphaKeys.Clone(); set { m_AlphaKeys = (GradientAlphaKey[])(value ?? new GradientAlphaKey[0]).Clone(); Array.Sort(m_AlphaKeys, (a, b) => a.time.CompareTo(b.time)); } }
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
-
-        public Color Evaluate(float time)
-        {
-            time = Mathf.Clamp01(time);
-            Color c = Color.white;
-            var ck = m_ColorKeys;
-            if (ck.Length > 0)
-            {
-                if (time <= ck[0].time) c = ck[0].color;
-                else if (time >= ck[ck.Length - 1].time) c = ck[ck.Length - 1].color;
-                else
-                    for (int i = 0; i < ck.Length - 1; i++)
-                        if (time <= ck[i + 1].time)
-                        {
-                            if (mode == GradientMode.Fixed) { c = ck[i + 1].color; break; }
-                            float d = ck[i + 1].time - ck[i].time;
-                            c = Color.Lerp(ck[i].color, ck[i + 1].color, d > 0 ? (time - ck[i].time) / d : 1f);
-                            break;
-                        }
-            }
-            float a = 1f;
-            var ak = m_AlphaKeys;
-            if (ak.Length > 0)
-            {
-                if (time <= ak[0].time) a = ak[0].alpha;
-                else if (time >= ak[ak.Length - 1].time) a = ak[ak.Length - 1].alpha;
-                else
-                    for (int i = 0; i < ak.Length - 1; i++)
-                        if (time <= ak[i + 1].time)
-                        {
-                            if (mode == GradientMode.Fixed) { a = ak[i + 1].alpha; break; }
-                            float d = ak[i + 1].time - ak[i].time;
-                            a = Mathf.Lerp(ak[i].alpha, ak[i + 1].alpha, d > 0 ? (time - ak[i].time) / d : 1f);
-                            break;
-                        }
-            }
-            c.a = a;
-            return c;
-        }
     }
 }

@@ -68,18 +68,6 @@ namespace StandIn
             return l.ToArray();
         }
         public static IReadOnlyList<GameObject> AllGameObjects => LiveObjects();
-        public static bool IsBuildingScene => s_Building > 0;
-
-        internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
-        {
-            foreach (var go in LiveObjects())
-            {
-                if (!includeInactive && !go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) { yield return go; continue; }
-                foreach (var c in go.m_Components.ToArray())
-                    if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
-            }
-        }
 
         // Keeps a prefab out of the scene: it never wakes or updates and Find does not see it; Instantiate makes live copies.
         public static GameObject MarkPrefab(GameObject go)
@@ -360,12 +348,6 @@ namespace StandIn
             Application.ResetState();
             RemoteSettings.ResetState();
         }
-
-        public static void LoadScene()
-        {
-            Reset();
-            SceneLoader?.Invoke();
-        }
     }
 
     // Calls MonoBehaviour messages by name through reflection (private ones too, up the base classes).
@@ -395,8 +377,6 @@ namespace StandIn
                 return ms;
             }
         }
-
-        public static bool Has(Type type, string name) => Candidates(type, name).Length > 0;
 
         internal static MethodInfo Find(Type type, string name, int argCount) => Pick(Candidates(type, name), argCount, null);
 
@@ -459,8 +439,6 @@ namespace StandIn
 {
     public static partial class Engine
     {
-        public static void SetNetwork(NetworkReachability reachability) => Application.SetNetwork(reachability);
-
         // The app goes to the background (true) or comes back (false): OnApplicationFocus and OnApplicationPause on every behaviour.
         public static void SetPaused(bool paused)
         {

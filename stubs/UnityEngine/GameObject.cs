@@ -7,7 +7,6 @@ using StandIn;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public sealed partial class GameObject : Object
     {
@@ -35,12 +34,9 @@ namespace UnityEngine
             Engine.Register(this);
         }
 
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
-
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
         public bool activeInHierarchy
         {
             get
@@ -57,8 +53,6 @@ namespace UnityEngine
         internal bool IsPrefabPart { get { for (var t = m_Transform; t != null; t = t.m_Parent) if (t.m_GameObject.m_Prefab) return true; return false; } }
         public string tag { get => m_Tag; set => m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         public int layer { get => m_Layer; set => m_Layer = value; }
-        public bool isStatic { get; set; }
-        public GameObject scene => null;
         public bool CompareTag(string tag) => m_Tag == tag;
 
         public void SetActive(bool value)
@@ -67,7 +61,6 @@ namespace UnityEngine
             m_ActiveSelf = value;
             Engine.RefreshHierarchy(this);
         }
-        public void SetActiveRecursively(bool state) { foreach (var t in GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(state); }
 
         // ---- components ----
         internal void AttachComponent(Component c)
@@ -102,15 +95,11 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (var c in m_Components) if (c is T t) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c; return null; }
         public Component GetComponent(string type) { foreach (var c in m_Components) if (c.GetType().Name == type) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
         public void GetComponents<T>(List<T> results) { results.Clear(); foreach (var c in m_Components) if (c is T t) results.Add(t); }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); foreach (var c in m_Components) if (type.IsInstanceOfType(c)) l.Add(c); return l.ToArray(); }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)FindInChildren(this, typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => FindInChildren(this, type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => FindInChildren(this, type, includeInactive);
         static Component FindInChildren(GameObject go, Type type, bool includeInactive)
         {
             if (includeInactive || go.activeInHierarchy)
@@ -124,7 +113,6 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); GetComponentsInChildren(includeInactive, l); return l.ToArray(); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
@@ -136,40 +124,8 @@ namespace UnityEngine
                 foreach (var c in go.m_Components) if (c is T t) results.Add(t);
             foreach (var ch in go.m_Transform.m_Children) CollectInChildren(ch.m_GameObject, includeInactive, results);
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var l = new List<Component>();
-            CollectInChildren(this, includeInactive, l);
-            return l.FindAll(type.IsInstanceOfType).ToArray();
-        }
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            for (var t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
-                    foreach (var c in t.m_GameObject.m_Components) if (c is T r) return r;
-            return default;
-        }
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = m_Transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy)
-                    foreach (var c in t.m_GameObject.m_Components) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (var t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
-                    foreach (var c in t.m_GameObject.m_Components) if (c is T r) l.Add(r);
-            return l.ToArray();
-        }
 
         // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;
@@ -179,15 +135,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour && !c.m_Destroyed) any |= Messages.Send(c, methodName, args);
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (var t = m_Transform; t != null; t = t.m_Parent) t.m_GameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (var ch in m_Transform.m_Children.ToArray()) ch.m_GameObject.BroadcastMessage(methodName, parameter, options);
         }
 
         // ---- finding ----
@@ -211,18 +158,6 @@ namespace UnityEngine
             foreach (var go in Engine.LiveObjects())
                 if (go.m_Name == name && go.activeInHierarchy) return go;
             return null;
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var go in Engine.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (var go in Engine.LiveObjects()) if (go.m_Tag == tag && go.activeInHierarchy) l.Add(go);
-            return l.ToArray();
         }
     }
 }

@@ -27,55 +27,17 @@ namespace UnityEngine
         JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-    public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
-    public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
-
     public partial struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-        public TouchType type { get; set; }
-        public float pressure { get; set; }
-        public float radius { get; set; }
     }
 
     public partial class Input
     {
         public static bool GetKey(KeyCode key) => StandIn.InputState.IsHeld(key);
         public static bool GetKeyDown(KeyCode key) => StandIn.InputState.IsDown(key);
-        public static bool GetKeyUp(KeyCode key) => StandIn.InputState.IsUp(key);
-        public static bool GetKey(string name) => StandIn.InputState.TryKey(name, out var k) && GetKey(k);
-        public static bool GetKeyDown(string name) => StandIn.InputState.TryKey(name, out var k) && GetKeyDown(k);
-        public static bool GetKeyUp(string name) => StandIn.InputState.TryKey(name, out var k) && GetKeyUp(k);
-        public static bool GetButton(string buttonName) { foreach (var k in StandIn.InputState.ButtonKeys(buttonName)) if (GetKey(k)) return true; return false; }
-        public static bool GetButtonDown(string buttonName) { foreach (var k in StandIn.InputState.ButtonKeys(buttonName)) if (GetKeyDown(k)) return true; return false; }
-        public static bool GetButtonUp(string buttonName) { foreach (var k in StandIn.InputState.ButtonKeys(buttonName)) if (GetKeyUp(k)) return true; return false; }
-        public static float GetAxis(string axisName) => StandIn.InputState.Axis(axisName);
         public static float GetAxisRaw(string axisName) { float v = StandIn.InputState.Axis(axisName); return v > 0 ? 1f : v < 0 ? -1f : 0f; }
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition => StandIn.InputState.MousePosition;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static bool mousePresent => false;
-        public static bool anyKey => StandIn.InputState.AnyHeld;
-        public static bool anyKeyDown => StandIn.InputState.AnyDown;
-        public static string inputString => StandIn.InputState.InputString;
-        public static int touchCount => StandIn.InputState.Touches.Count;
-        public static Touch[] touches => StandIn.InputState.Touches.ToArray();
-        public static Touch GetTouch(int index) => StandIn.InputState.Touches[index];
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static Vector3 acceleration => new Vector3(0, -1, 0);
-        public static DeviceOrientation deviceOrientation => DeviceOrientation.LandscapeLeft;
-        public static void ResetInputAxes() => StandIn.InputState.Reset();
     }
 }
 
@@ -105,14 +67,9 @@ namespace StandIn
         public static void Release(KeyCode key) { if (s_Held.Remove(key)) s_PendingUp.Add(key); }
         public static void SetMouse(Vector2 position) { MousePosition = new Vector3(position.x, position.y, 0); }
         public static void SetMouseButton(int button, bool down) { if (down) Hold(KeyCode.Mouse0 + button); else Release(KeyCode.Mouse0 + button); }
-        public static void SetAxis(string name, float value) { s_Axes[name] = Mathf.Clamp(value, -1f, 1f); }
-        public static void ClearAxis(string name) { s_Axes.Remove(name); }
 
         internal static bool IsHeld(KeyCode k) => s_Held.Contains(k) || s_Up.Contains(k) && s_Down.Contains(k);
         internal static bool IsDown(KeyCode k) => s_Down.Contains(k);
-        internal static bool IsUp(KeyCode k) => s_Up.Contains(k);
-        internal static bool AnyHeld => s_Held.Count > 0 || s_Down.Count > 0;
-        internal static bool AnyDown => s_Down.Count > 0;
 
         internal static void BeginFrame()
         {
@@ -158,20 +115,6 @@ namespace StandIn
             if (n.Length == 1 && char.IsDigit(n[0])) { key = KeyCode.Alpha0 + (n[0] - '0'); return true; }
             if (n.Length == 1 && char.IsLetter(n[0])) { key = KeyCode.A + (char.ToLowerInvariant(n[0]) - 'a'); return true; }
             return Enum.TryParse(n, true, out key);
-        }
-
-        internal static IEnumerable<KeyCode> ButtonKeys(string button)
-        {
-            switch (button)
-            {
-                case "Fire1": return new[] { KeyCode.LeftControl, KeyCode.Mouse0 };
-                case "Fire2": return new[] { KeyCode.LeftAlt, KeyCode.Mouse1 };
-                case "Fire3": return new[] { KeyCode.LeftShift, KeyCode.Mouse2 };
-                case "Jump": return new[] { KeyCode.Space };
-                case "Submit": return new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space };
-                case "Cancel": return new[] { KeyCode.Escape };
-                default: return TryKey(button, out var k) ? new[] { k } : Array.Empty<KeyCode>();
-            }
         }
 
         internal static float Axis(string name)

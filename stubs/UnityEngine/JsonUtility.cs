@@ -117,13 +117,6 @@ namespace UnityEngine
             if (doc.RootElement.ValueKind == JsonValueKind.Object) ReadObject(doc.RootElement, ref obj, 0);
             return obj;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrWhiteSpace(json)) return;
-            using var doc = Parse(json);
-            if (doc.RootElement.ValueKind == JsonValueKind.Object) ReadObject(doc.RootElement, ref objectToOverwrite, 0);
-        }
         static JsonDocument Parse(string json)
         {
             try { return JsonDocument.Parse(json, s_Options); }

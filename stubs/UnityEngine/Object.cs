@@ -8,9 +8,6 @@ using StandIn;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public partial class Object
     {
         static int s_NextId;
@@ -18,12 +15,10 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Destroyed;
         [NonSerialized] internal bool m_Dying;
         [NonSerialized] internal string m_Name = "";
-        [NonSerialized] HideFlags m_HideFlags;
 
         public Object() { m_InstanceID = System.Threading.Interlocked.Increment(ref s_NextId); }
 
         public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
-        public HideFlags hideFlags { get => m_HideFlags; set => m_HideFlags = value; }
         public int GetInstanceID() => m_InstanceID;
         public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
         public override int GetHashCode() => m_InstanceID;
@@ -51,14 +46,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
-        }
-        public static void DestroyObject(Object obj) => Destroy(obj);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
         public static void DontDestroyOnLoad(Object target)
         {
             if (IsNull(target)) return;
@@ -66,36 +53,8 @@ namespace UnityEngine
             if (go != null) Engine.s_DontDestroy.Add(go.transform.root.gameObject);
         }
 
-        // ---- finding ----
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            foreach (var o in Engine.FindObjects(type, includeInactive)) return o;
-            return null;
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            var list = new List<T>();
-            foreach (var o in Engine.FindObjects(typeof(T), includeInactive)) list.Add((T)o);
-            return list.ToArray();
-        }
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => new List<Object>(Engine.FindObjects(type, includeInactive)).ToArray();
-
         // ---- instantiation ----
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, true, false, default, default, parentGiven: true);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, !worldPositionStays, false, default, default, parentGiven: true, worldStays: worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, false, true, position, rotation, parentGiven: true);
-        public static Object Instantiate(Object original) => Clone(original, null, false, false, default, default);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, true, false, default, default, parentGiven: true);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, !instantiateInWorldSpace, false, default, default, parentGiven: true, worldStays: instantiateInWorldSpace);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, false, true, position, rotation, parentGiven: true);
 
         static Object Clone(Object original, Transform parent, bool keepLocal, bool setPose, Vector3 pos, Quaternion rot, bool parentGiven = false, bool worldStays = false)
         {

@@ -9,8 +9,6 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public partial class PlayerPrefsException : Exception { public PlayerPrefsException(string error) : base(error) { } }
-
     public partial class PlayerPrefs
     {
         // value kinds: "i" int, "f" float, "s" string
@@ -89,12 +87,10 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Set(key, "s", value ?? "");
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => TryGet(key, out var v) && v.Value is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => TryGet(key, out var v) && v.Value is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => TryGet(key, out var v) && v.Value is string s ? s : defaultValue;
         public static bool HasKey(string key) => TryGet(key, out _);
         public static void DeleteKey(string key) { lock (s_Lock) { EnsureLoaded(); s_Values.Remove(key ?? ""); } Save(); }
-        public static void DeleteAll() { lock (s_Lock) { EnsureLoaded(); s_Values.Clear(); } Save(); }
     }
 }

@@ -6,12 +6,6 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public partial class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset => m_Asset;
-    }
-
     public partial class Resources
     {
         static readonly string[] ImageExts = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp", ".gif", ".tif", ".exr" };
@@ -35,7 +29,6 @@ namespace UnityEngine
         static bool IsImage(string file) => Array.IndexOf(ImageExts, Path.GetExtension(file).ToLowerInvariant()) >= 0;
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             var file = FindFile(path);
@@ -62,29 +55,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var l = new List<T>();
-            var dir = Path.Combine(Root, path ?? "");
-            if (!Directory.Exists(dir)) return l.ToArray();
-            foreach (var f in Directory.GetFiles(dir))
-            {
-                if (f.EndsWith(".meta")) continue;
-                var rel = Path.Combine(path ?? "", Path.GetFileNameWithoutExtension(f));
-                if (Load(rel, typeof(T)) is T t) l.Add(t);
-            }
-            return l.ToArray();
-        }
-        public static Object[] LoadAll(string path) => LoadAll<Object>(path);
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { m_Asset = Load(path, type) };
-            r.MarkDone();
-            return r;
-        }
         public static AsyncOperation UnloadUnusedAssets() => AsyncOperation.Done();
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

@@ -20,25 +20,14 @@ namespace UnityEngine
 
         public static float deltaTime => s_InFixed ? s_FixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime => s_InFixed ? fixedUnscaledDeltaTime : s_UnscaledDeltaTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float time => (float)(s_InFixed ? s_FixedTime : s_Time);
-        public static double timeAsDouble => s_InFixed ? s_FixedTime : s_Time;
         public static float unscaledTime => (float)s_UnscaledTime;
-        public static double unscaledTimeAsDouble => s_UnscaledTime;
         public static float realtimeSinceStartup => (float)s_UnscaledTime;
-        public static double realtimeSinceStartupAsDouble => s_UnscaledTime;
-        public static float timeSinceLevelLoad => (float)(s_Time - s_LevelLoadTime);
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0 ? 0 : value; }
         public static float fixedDeltaTime { get => s_FixedDeltaTime; set => s_FixedDeltaTime = Math.Max(0.0001f, value); }
         public static float fixedUnscaledDeltaTime => s_TimeScale > 0 ? s_FixedDeltaTime / s_TimeScale : s_FixedDeltaTime;
-        public static float fixedTime => (float)s_FixedTime;
-        public static double fixedTimeAsDouble => s_FixedTime;
-        public static float fixedUnscaledTime => (float)s_UnscaledTime;
         public static int frameCount => s_FrameCount;
-        public static bool inFixedTimeStep => s_InFixed;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float maximumParticleDeltaTime { get; set; } = 0.03f;
         public static int captureFramerate { get; set; }
-        public static int renderedFrameCount => s_FrameCount;
     }
 }
