@@ -11,7 +11,7 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T pNewValue);
 
     public enum Ease { Linear = 1, OutQuad = 6, InCubic = 8, OutCubic = 9, InExpo = 17 }
-    public enum LoopType { Restart = 0, Yoyo = 1 }
+    public enum LoopType { Yoyo = 1 }
     public enum RotateMode { LocalAxisAdd = 3 }
 
     public abstract class Tween

@@ -177,8 +177,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] m_Data;
 
-        public byte[] data => m_Data;
-
         /// <summary>The body as UTF-8 text (null before the answer).</summary>
         public string text => m_Data == null ? null : Encoding.UTF8.GetString(m_Data);
     }

@@ -55,5 +55,4 @@ namespace UnityEngine
 // Imported by the game's scripts; nothing in it is used.
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
 }

@@ -95,23 +95,7 @@ namespace StandIn.Servers
         }
 
         #region Admin (in-process)
-        /// <summary>Whether the user's region requires GDPR consent (the compliancy answer).</summary>
-        public bool RegionRequiresConsent
-        {
-            get { lock (gate) return regionRequiresConsent; }
-            set { lock (gate) regionRequiresConsent = value; }
-        }
-
-        /// <summary>The only api key accepted; null accepts any.</summary>
-        public string RequiredApiKey
-        {
-            get { lock (gate) return requiredApiKey; }
-            set { lock (gate) requiredApiKey = value; }
-        }
-
-        public string PrivacyVersion { get { lock (gate) return privacyHash; } }
         public string PrivacyContent { get { lock (gate) return privacyContent; } }
-        public string TermsVersion { get { lock (gate) return termsHash; } }
         public string TermsContent { get { lock (gate) return termsContent; } }
 
         /// <summary>Publishes a new version (hash) of the privacy policy or terms; content null keeps the text.</summary>
@@ -133,41 +117,16 @@ namespace StandIn.Servers
             }
         }
 
-        /// <summary>Publishes a new text; its version is the SHA-256 hex of the text.</summary>
-        public string SetPolicyText(PolicyKind kind, string content)
-        {
-            if (content == null) throw new ArgumentNullException(nameof(content));
-            string hash = HashOf(content);
-            SetPolicyVersion(kind, hash, content);
-            return hash;
-        }
-
         /// <summary>Latest consent per advertising id.</summary>
         public IReadOnlyDictionary<string, ConsentRecord> Consents
         {
             get { lock (gate) return new Dictionary<string, ConsentRecord>(consents, StringComparer.Ordinal); }
         }
 
-        /// <summary>Every consent posted, oldest first.</summary>
-        public IReadOnlyList<ConsentRecord> ConsentHistory { get { lock (gate) return consentHistory.ToList(); } }
         public IReadOnlyList<DataRequestRecord> InfoRequests { get { lock (gate) return infoRequests.ToList(); } }
         public IReadOnlyList<DataRequestRecord> DeleteRequests { get { lock (gate) return deleteRequests.ToList(); } }
         /// <summary>"METHOD /path?query" of every request received, oldest first.</summary>
         public IReadOnlyList<string> RequestLog { get { lock (gate) return requestLog.ToList(); } }
-
-        /// <summary>Forgets consents, data requests and the request log.</summary>
-        public void ClearRecords()
-        {
-            lock (gate)
-            {
-                consents.Clear();
-                consentHistory.Clear();
-                infoRequests.Clear();
-                deleteRequests.Clear();
-                requestLog.Clear();
-                SaveState();
-            }
-        }
 
         public static string HashOf(string content)
         {

@@ -27,11 +27,6 @@ namespace StandIn.Servers
             }
         }
 
-        public static void ClearOverrides()
-        {
-            lock (gate) overrides.Clear();
-        }
-
         /// <summary>The map in effect.</summary>
         public static IReadOnlyDictionary<string, string> Current
         {

@@ -74,8 +74,6 @@ namespace StandIn.Servers
 
         // ValidationResponseCode values (the game's DalraVo.TransportLayer.ValidationResponseCode).
         public const int SUCCESS = 200;
-        public const int SYSTEM_ERROR = 500;
-        public const int INTERNAL_SERVER_ERROR = 1000;
         public const int INVALID_TOKEN_ERROR = 1001;
         public const int PRODUCT_MISMATCH_ERROR = 1002;
         public const int TOKEN_NOT_FOUND_ERROR = 1003;
@@ -91,7 +89,6 @@ namespace StandIn.Servers
         private readonly List<ReceiptRequestRecord> requests = new List<ReceiptRequestRecord>();
         private string sharedKey;
         private byte[] aesKey;
-        private bool simulateSystemError;
 
         /// <summary>sharedKey null: the setting STANDIN_RECEIPT_KEY (default "dalravo-standin-receipt-key").</summary>
         public ReceiptServer(string sharedKey = null)
@@ -122,36 +119,9 @@ namespace StandIn.Servers
             lock (gate) receipts[receiptOrTransactionId] = new KnownReceipt { Key = receiptOrTransactionId, State = state, ProductId = productId };
         }
 
-        public bool ForgetReceipt(string receiptOrTransactionId)
-        {
-            lock (gate) return receipts.Remove(receiptOrTransactionId);
-        }
-
-        public IReadOnlyList<KnownReceipt> KnownReceipts
-        {
-            get { lock (gate) return receipts.Values.Select(r => new KnownReceipt { Key = r.Key, State = r.State, ProductId = r.ProductId }).ToList(); }
-        }
-
         /// <summary>Every request that decrypted, oldest first.</summary>
         public IReadOnlyList<ReceiptRequestRecord> Requests { get { lock (gate) return requests.ToList(); } }
 
-        /// <summary>While true every validation answers HTTP 500 (SYSTEM_ERROR), like a server outage.</summary>
-        public bool SimulateSystemError
-        {
-            get { lock (gate) return simulateSystemError; }
-            set { lock (gate) simulateSystemError = value; }
-        }
-
-        public void ClearRequests()
-        {
-            lock (gate) requests.Clear();
-        }
-
-        /// <summary>Inverse of DalraVoSecurity.EncryptStringAES: Base64(IV || AES-256-CBC-PKCS7) with the PBKDF2 key of sharedKey.</summary>
-        public static string DecryptStringAES(string cipherText, string sharedKey)
-        {
-            return Decrypt(cipherText, DeriveKey(sharedKey));
-        }
         #endregion
 
         protected override ServerResponse Handle(ServerRequest request)
@@ -167,7 +137,6 @@ namespace StandIn.Servers
             byte[] key;
             lock (gate)
             {
-                if (simulateSystemError) return new ServerResponse { StatusCode = SYSTEM_ERROR, Body = "system error", ContentType = "text/plain; charset=utf-8" };
                 key = aesKey;
             }
 

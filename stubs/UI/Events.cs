@@ -6,7 +6,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     // A call wired in the editor: a method by name on an object (a clone's call points at the clone's object).
     [Serializable]
@@ -53,7 +52,6 @@ namespace UnityEngine.Events
         protected void AddCall(Delegate call) { if (call != null) m_Calls.Add(call); }
         protected void RemoveCall(Delegate call) { int i = m_Calls.LastIndexOf(call); if (i >= 0) m_Calls.RemoveAt(i); }
         public void RemoveAllListeners() => m_Calls.Clear();
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
         // What the editor's inspector does when a method is wired to the event.
         public PersistentCall AddPersistentListener(Object target, string methodName)
@@ -87,8 +85,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) => InvokeAll(arg0);
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, MiddleCenter = 4 }
 }
 
 namespace UnityEngine.UI
@@ -11,13 +11,9 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public virtual Material material { get => m_Material; set => m_Material = value; }
         public RectTransform rectTransform => transform as RectTransform;
     }
 

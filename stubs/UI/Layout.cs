@@ -16,9 +16,6 @@ namespace UnityEngine.UI
         [SerializeField] RectTransform m_Content;
         [SerializeField] RectTransform m_Viewport;
 
-        public RectTransform content { get => m_Content; set => m_Content = value; }
-        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-
         // 1 shows the top of the content, 0 its bottom (content anchored at the viewport's top).
         public float verticalNormalizedPosition
         {

@@ -8,16 +8,14 @@ namespace UnityEngine.UI
     [Serializable]
     public struct SpriteState
     {
-        [SerializeField] Sprite m_HighlightedSprite, m_PressedSprite, m_SelectedSprite, m_DisabledSprite;
-        public Sprite highlightedSprite { get => m_HighlightedSprite; set => m_HighlightedSprite = value; }
+        [SerializeField] Sprite m_PressedSprite, m_DisabledSprite;
         public Sprite pressedSprite { get => m_PressedSprite; set => m_PressedSprite = value; }
-        public Sprite selectedSprite { get => m_SelectedSprite; set => m_SelectedSprite = value; }
         public Sprite disabledSprite { get => m_DisabledSprite; set => m_DisabledSprite = value; }
     }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
+        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2 }
 
         [SerializeField] Transition m_Transition = Transition.ColorTint;
         [SerializeField] SpriteState m_SpriteState;
@@ -25,7 +23,6 @@ namespace UnityEngine.UI
         [SerializeField] Graphic m_TargetGraphic;
         [NonSerialized] bool m_Pressed;
 
-        public Transition transition { get => m_Transition; set { m_Transition = value; Apply(); } }
         public SpriteState spriteState { get => m_SpriteState; set { m_SpriteState = value; Apply(); } }
         public bool interactable { get => m_Interactable; set { m_Interactable = value; Apply(); } }
         // As the editor sets it when the control is added: the object's own graphic.
@@ -95,7 +92,6 @@ namespace UnityEngine.UI
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; Show(); } }
         public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         // Setting the text cuts it to the character limit, shows it and reports the change.
         public string text

@@ -20,7 +20,6 @@ namespace UnityEngine.Video
 
         public VideoClip clip { get => m_Clip; set { m_Clip = value; m_Time = 0; } }
         public bool isLooping { get => m_Looping; set => m_Looping = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public double frameRate => m_Clip != null && m_Clip.frameRate > 0 ? m_Clip.frameRate : Engine.SettingFloat("STANDIN_VIDEO_FPS", 30f);
         public ulong frameCount => m_Clip != null ? m_Clip.frameCount : 0;
         public long frame { get => (long)(m_Time * frameRate + 1e-6); set => m_Time = value / frameRate; }
