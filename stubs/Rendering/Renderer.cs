@@ -52,7 +52,8 @@ namespace UnityEngine
     }
 }
 
-// Imported by the game's scripts; nothing in it is used.
+// Imported by the game's scripts; nothing in it is used, but a namespace exists only with a type in it.
 namespace UnityEngine.Rendering
 {
+    public enum ShadowCastingMode { Off, On }
 }

@@ -141,6 +141,8 @@ namespace UnityEngine
     }
 }
 
+// Imported by the game's scripts; a namespace exists in the stand-in only with a type in it.
 namespace UnityEngine.SceneManagement
 {
+    public enum LoadSceneMode { Single, Additive }
 }
