@@ -145,7 +145,7 @@ public class DeadPanel : Panel
 	
     private void OnEnable()
     {
-        freeSkinPieceButton.gameObject.SetActive(false);
+        freeSkinPieceButton.gameObject.SetActive(CanShowFreeSkinPieceButton());
         errorPopup.SetActive(false);
 
         if (freeSkinPieceButton.gameObject.activeSelf)

@@ -757,7 +757,7 @@ public class GameManager : MonoBehaviour
 
         HandleAppTrackingInitialize();
 
-        watchAdOkButton.gameObject.SetActive(false);
+        watchAdOkButton.gameObject.SetActive(true);
     }
 #endregion
 
@@ -1275,8 +1275,11 @@ public class GameManager : MonoBehaviour
         if (screenshotTaken)
             Debug.Log("出现拍照分享界面");
 
-        if (DalraVo.TransportLayer.SessionCounter.SessionCount >= 3)
+        if (DalraVo.TransportLayer.SessionCounter.SessionCount >= 3 && !isRated)
+        {
             Debug.Log("出现分享评级界面");
+            UIManager.Instance.AddToPreviousPanels(Panel.Type.Rate);
+        }
 
         SaveManager.Instance.SetLastKill(playerKillCount);
         SaveManager.Instance.SetLastScore(playerScore);
@@ -1652,6 +1655,15 @@ public class GameManager : MonoBehaviour
     public void TakeScreenshot(int screenshotType)
     {
 		Debug.Log("拍照按下！！！！");
+        screenshotTaken = true;
+        StartCoroutine(UIManager.Instance.gamePanel.TempScreenshotTaker());
+        StartCoroutine(ScreenshotTaker((CaptureScreenshot.ScreenshotType)screenshotType));
+    }
+
+    IEnumerator ScreenshotTaker(CaptureScreenshot.ScreenshotType screenshotType)
+    {
+        yield return CaptureScreenshot.instance.TakeScreenshotCoroutine(screenshotType);
+        UIManager.Instance.ShowPanel(Panel.Type.Screenshot, false, false);
     }
 
     public void CloseScreenShotScreen()

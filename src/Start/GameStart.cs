@@ -22,6 +22,7 @@ public static class GameStart
         var scene = new GameScene();
         scene.Managers();
         scene.Canvases();
+        scene.Menus();
         scene.World();
         scene.Tune();
         scene.Pools();
