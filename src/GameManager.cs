@@ -573,6 +573,7 @@ public class GameManager : MonoBehaviour
         staminaUpdateWFS = new WaitForSeconds(staminaUpdateInterval);
         healthValuePerSlot = initialMaxHealth / initialMaxHealthSlotCount;
         SetSecondaryValues();
+        SetConfigValueDefaults();
         playCount = PlayerPrefs.GetInt("PlayCount", 0);
         isNotificationPermissionShown = PlayerPrefs.GetInt("IsNotificationPermissionShown", 0) != 0;
         isReturnedFromInterstitial = true;
