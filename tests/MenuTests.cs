@@ -1,0 +1,358 @@
+using System;
+using System.IO;
+using System.Linq;
+using StandIn;
+using StandIn.Android;
+using StandIn.Services;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The menus and skins as the start builds them, used through the console host's commands and the frame loop:
+/// one test per job (JOBS.md G11-G21), then the rules they rest on.
+/// </summary>
+public class MenuTests
+{
+    static GameManager Gm => GameManager.Instance;
+    static UIManager Ui => UIManager.Instance;
+    static SaveState State => SaveManager.Instance.state;
+    static SkinController Skin(string name) => Gm.skinsList.Single(s => s.skinName == name);
+    static bool Top(Panel.Type type) => Ui.GetTopPanelOrPopupType() == type;
+    static void Do(string command) => ConsoleHost.Execute(command);
+
+    static string Screen()
+    {
+        var w = new StringWriter();
+        ConsoleHost.ScreenPrinter(w);
+        return w.ToString();
+    }
+
+    // A device that has played before: the menu (the Dead panel) at launch, its rewarded video loaded.
+    static void Menu()
+    {
+        TestGame.NewDevice();
+        PlayerPrefs.SetInt("TutorialSeen", 1);
+        SaveManager.Instance.SetFirstPlay(false);
+        Launch();
+    }
+
+    static void Launch()
+    {
+        TestGame.Restart();
+        Engine.Step();
+    }
+
+    static void Skins()
+    {
+        Menu();
+        Do("tap SkinsButton");
+        Engine.Step();
+    }
+
+    // The player is killed, the revive popup answered No: the menu.
+    static void DieToMenu()
+    {
+        Gm.player.TakeDamage(Gm.humans[0], 1000, Vector2.up);
+        Assert.True(Engine.RunUntil(() => Top(Panel.Type.Revive), 3));
+        Do("tap NoThanksButton");
+        Engine.Run(0.2f);
+    }
+
+    [Fact]
+    public void G11_TheSkinsScreenSlidesItsTabsEquipsAnUnlockedSkinShowsQuestsAndCloses()
+    {
+        Menu();
+        SaveManager.Instance.UnlockSkin("medic");
+        Launch();
+        Do("tap SkinsButton");
+        Assert.True(Top(Panel.Type.Skins));
+        Assert.Contains("Progress: \"(0/4)\"", Screen());
+        Assert.True(Skin("mexican").questText.gameObject.activeInHierarchy);
+
+        var skins = Ui.skinsPanel;
+        Engine.Run(1.3f);
+        Do("tap CollectableTabButton");
+        Engine.Run(0.6f);
+        Assert.True(skins.proSkinsAnchoredPosX < 0);
+        Assert.Equal(skins.proSkinsAnchoredPosX, skins.skinsSlider.anchoredPosition.x, 1);
+        Do("tap StandardTabButton");
+        Engine.Run(0.6f);
+        Assert.Equal(0, skins.skinsSlider.anchoredPosition.x, 1);
+        Assert.Same(skins.pressedButtonSprite, skins.normalSkinsButtonImage.sprite);
+
+        Do("tap medicEquipButton");
+        Assert.Equal("medic", State.equippedSkinName);
+        Assert.True(Skin("medic").equippedArea.activeSelf);
+        Assert.False(Skin("jazz").equippedArea.activeSelf);
+        Assert.True(Skin("jazz").equipButton.activeSelf);
+        Assert.False(Skin("jazz").chooseColorPanel.activeSelf);
+
+        Do("tap SkinsExitButton");
+        Engine.Step();
+        Assert.True(Top(Panel.Type.Dead));
+        Assert.Equal("medic", Ui.deadPanel.skinButtonAnimation.Skeleton.Skin.Name);
+        Launch();
+        Assert.Equal("medic", State.equippedSkinName);
+    }
+
+    [Fact]
+    public void G12_ReachingAGoalShowsTheNotificationThenThePopupUnlocksAndEquipsTheSkin()
+    {
+        Menu();
+        Do("tap PlayButton");
+        Gm.playerDieTime = 200;
+        Engine.Run(0.6f);
+        Assert.Equal("新 皮肤\n解锁!", Ui.gamePanel.foundPieceText.text);
+        Assert.Equal(Skin("asian_fighter").questText.text, Ui.gamePanel.pieceCountText.text);
+        Assert.True(Skin("asian_fighter").isLocked);
+
+        DieToMenu();
+        Assert.True(Engine.RunUntil(() => Top(Panel.Type.SkinUnlock), 2));
+        Assert.Same(Skin("asian_fighter").backgroundWithBody, Ui.skinUnlockPanel.unlockedSkinBackgroundImage.sprite);
+        Engine.Run(0.2f);
+        Assert.False(Skin("asian_fighter").isLocked);
+        Assert.Equal("asian_fighter", State.equippedSkinName);
+        Do("tap SkinUnlockCloseButton");
+        Assert.True(Top(Panel.Type.Dead));
+    }
+
+    [Fact]
+    public void G13_TheWatchAdPanelCountsVideosWaitsItsCooldownAndUnlocksAtTheLast()
+    {
+        Skins();
+        Do("tap bomber_tomatoVideosButton");
+        Assert.Contains("SkinAdWatchCount: \"(0/3)\"", Screen());
+        Do("tap WatchAdOkButton");
+        Engine.Run(1.2f);
+        Assert.Equal(1, PlayerPrefs.GetInt("AdWatchCount" + "bomber_tomato"));
+        Assert.Contains("SkinAdWatchCount: \"(1/3)\"", Screen());
+        Assert.Contains("SkinAdCooldown: \"00:59:5", Screen());
+        Assert.DoesNotContain("WatchAdOkButton", Screen());
+
+        // The hour has passed and a second video was watched: the panel offers the last one.
+        PlayerPrefs.SetString("bomber_tomatoAdTime", DateTime.Now.AddHours(-2).ToBinary().ToString());
+        PlayerPrefs.SetInt("AdWatchCountbomber_tomato", 2);
+        Do("tap WatchAdCloseButton");
+        Engine.Step();
+        Do("tap bomber_tomatoVideosButton");
+        Assert.Contains("SkinAdWatchCount: \"(2/3)\"", Screen());
+        Do("tap WatchAdOkButton");
+        Assert.True(Engine.RunUntil(() => Top(Panel.Type.SkinUnlock), 2));
+        Engine.Run(0.2f);
+        Assert.False(Skin("bomber_tomato").isLocked);
+        Assert.Equal("bomber_tomato", State.equippedSkinName);
+    }
+
+    [Fact]
+    public void G13_TheChannelVideoOfAnAdSkinsCardUnlocksItWithATip()
+    {
+        Skins();
+        Do("tap bomber_tomatoAdButton");
+        Engine.Run(0.5f);
+        Assert.Contains("full-screen ad shown (node 4), rewarded", Java.Printed);
+        Assert.Contains("tip: 已获得皮肤，感谢您的支持!", Java.Printed);
+        Assert.False(Skin("bomber_tomato").isLocked);
+        Assert.Equal("bomber_tomato", State.equippedSkinName);
+    }
+
+    [Fact]
+    public void G14_TheTryButtonSpinsTheWheelThenAMatchIsPlayedInThatSkinUntilItEnds()
+    {
+        Skins();
+        Do("tap pirateTryButton");
+        Assert.True(Ui.skinsPanel.trySkinPanel.activeSelf);
+        Assert.True(Engine.RunUntil(() => Top(Panel.Type.Game), 8));
+        Assert.Contains("show rewarded_video", AdNetwork.Log);
+        Assert.Equal("pirate", Gm.player.equippedSkinName);
+
+        DieToMenu();
+        Assert.False(Gm.isInTryMode);
+        Assert.Null(Gm.trySkin);
+        Do("tap PlayButton");
+        Assert.Equal("jazz", Gm.player.equippedSkinName);
+        Assert.True(Skin("pirate").isLocked);
+    }
+
+    [Fact]
+    public void G15_TheFreePieceButtonPlaysAVideoGivesAMissingPieceAndWaitsItsCooldown()
+    {
+        Menu();
+        Assert.Contains("FreeSkinPieceButton [button] \"FREE PIECE\"", Screen());
+        Do("tap FreeSkinPieceButton");
+        Engine.Run(1.2f);
+        Assert.Single(State.skinsStatus.Where(s => s.name == "ninja" || s.name == "robot").SelectMany(s => s.gatchaSkinPieceArray), p => p);
+        Assert.Contains("GD_FreeSkinPiece_New", Analytics.Events.Select(e => e.Name));
+        Assert.False(Ui.deadPanel.freeSkinPieceButton.interactable);
+        Engine.Step();
+        Assert.StartsWith("03:59:5", Ui.deadPanel.freeSkinPieceCooldownText.text);
+        Engine.Run(5);
+        Assert.True(Top(Panel.Type.Dead));
+    }
+
+    [Fact]
+    public void G16_BuyingASkinIsAnsweredUnpaidAndTheSkinStaysLocked()
+    {
+        Skins();
+        Do("tap pirateBuyButton");
+        Engine.Run(1);
+        Assert.Contains("payment for pirate: not paid", Java.Printed);
+        Assert.True(Skin("pirate").isLocked);
+        Assert.Equal(0, PlayerPrefs.GetInt("ZFpirate"));
+    }
+
+    [Fact]
+    public void G17_NextAndPreviousChangeTheDefaultSkinsColourSavedAndWornInTheMatch()
+    {
+        Skins();
+        var selector = Skin("jazz").chooseColorPanel.GetComponent<ColorSelector>();
+        Do("tap NextColorButton");
+        Assert.Equal(1, State.defaultSkinId);
+        Assert.Equal(Gm.humanColorList[1], selector.bodyColor.color);
+        Assert.Equal("jazz_blue", selector.skinAnimation.Skeleton.Skin.Name);
+        Do("tap PrevColorButton");
+        Do("tap PrevColorButton");
+        Assert.Equal(4, State.defaultSkinId);
+
+        Do("tap SkinsExitButton");
+        Do("tap PlayButton");
+        Assert.Equal("jazz_yellow", Gm.player.equippedSkinName);
+        Assert.Equal(Gm.humanColorList[4], Gm.scoreboardPlayerBackground1.color);
+    }
+
+    [Fact]
+    public void G18_EachSocialFollowIsSavedOpensItsPageAndUnlocksItsSkinAfterASecondAndAHalf()
+    {
+        Skins();
+        var follows = new (string button, string skin, Func<bool> saved)[]
+        {
+            ("birdmanFacebookButton", "birdman", () => State.facebookLiked),
+            ("vikingTwitterButton", "viking", () => State.twitterFollowed),
+            ("L_manYoutubeButton", "L_man", () => State.youtubeSubscribed),
+            ("M_boyInstagramButton", "M_boy", () => State.instagramFollowed),
+        };
+        foreach (var (button, skin, saved) in follows)
+        {
+            int urls = Engine.OpenedUrls.Count;
+            Do("tap " + button);
+            Assert.True(saved());
+            Assert.Equal(urls + 1, Engine.OpenedUrls.Count);
+            Engine.Run(1.4f);
+            Assert.True(Skin(skin).isLocked);
+            Engine.Run(0.2f);
+            Assert.True(Top(Panel.Type.SkinUnlock));
+            Assert.False(Skin(skin).isLocked);
+            Assert.All(follows.SkipWhile(f => f.skin != skin).Skip(1), f => Assert.True(Skin(f.skin).isLocked));
+            Do("tap SkinUnlockCloseButton");
+        }
+        Assert.True(SaveManager.Instance.IsAllSocialNetworksFollowed());
+    }
+
+    [Fact]
+    public void G19_TheScreenshotButtonCapturesOpensThePopupWhoseSharesReachTheShareSheet()
+    {
+        Menu();
+        Do("tap PlayButton");
+        Do("tap ScreenshotButton");
+        Engine.Run(0.1f);
+        Assert.True(Top(Panel.Type.Screenshot));
+        var picture = CaptureScreenshot.instance.ScreenshotTexture;
+        Assert.NotNull(picture);
+        Assert.Same(picture, ((ScreenshotPanel)Ui.screenshotPanel).screenshotRawImage.texture);
+        foreach (var app in new[] { "Facebook", "Twitter", "Instagram" })
+        {
+            Do("tap ShareScreenshot" + app + "Button");
+            Assert.Equal((app, picture), (ShareSheet.Shared.Last().App, ShareSheet.Shared.Last().Image));
+            Engine.Run(1.1f);
+        }
+        Do("tap ScreenshotCloseButton");
+        Engine.Run(0.3f);
+        Assert.True(Top(Panel.Type.Game));
+        Assert.Null(CaptureScreenshot.instance.ScreenshotTexture);
+    }
+
+    [Fact]
+    public void G19_TheGameLinkAndAnUnlockedSkinAreShared()
+    {
+        Skins();
+        Do("tap birdmanFacebookButton");
+        Engine.Run(1.7f);
+        foreach (var app in new[] { "Facebook", "Twitter" })
+        {
+            Do("tap ShareSkin" + app + "Button");
+            Assert.Equal(app, ShareSheet.Shared.Last().App);
+            Assert.NotNull(ShareSheet.Shared.Last().Image);
+            Engine.Run(1.1f);
+        }
+        Do("tap SkinUnlockCloseButton");
+        Do("tap SkinsExitButton");
+        Do("tap ShareGameButton");
+        Assert.Null(ShareSheet.Shared.Last().App);
+        Assert.Contains(DalraVo.Utils.StorePageURL, ShareSheet.Shared.Last().Text);
+    }
+
+    [Fact]
+    public void G20_RatingSavesAndOpensTheStorePageFromTheThirdLaunchTheRatePopupCanBeDeclined()
+    {
+        Menu();
+        Do("tap RateButton");
+        Assert.Equal(1, PlayerPrefs.GetInt("GameRated"));
+        Assert.Equal(DalraVo.Utils.StorePageURL, Engine.OpenedUrls.Last());
+        Assert.DoesNotContain("RateButton", Screen());
+
+        Menu();
+        Launch();
+        Do("tap PlayButton");
+        Gm.player.TakeDamage(Gm.humans[0], 1000, Vector2.up);
+        Assert.True(Engine.RunUntil(() => Top(Panel.Type.Rate), 3));
+        Do("tap RateNoButton");
+        Assert.True(Top(Panel.Type.Revive));
+        Assert.Equal(0, PlayerPrefs.GetInt("GameRated"));
+    }
+
+    [Fact]
+    public void G21_TheSettingsButtonOpensTheChannelsDialogPrivacyAndSoundReachTheChannel()
+    {
+        Menu();
+        Do("tap SettingsButton");
+        Assert.Contains("settings dialog shown", Java.Printed);
+        Do("tap PrivacyButton");
+        Assert.Contains("privacy policy shown", Java.Printed);
+        Do("tap SoundOffButton");
+        Assert.Equal(0, GalroMexSDKManager.instance.GetVolumn());
+        Do("tap SoundOnButton");
+        Assert.Equal(100, GalroMexSDKManager.instance.GetVolumn());
+    }
+
+    [Fact]
+    public void GatchaPicksFollowTheRarityWeights()
+    {
+        Menu();
+        var picks = new int[3];
+        for (int i = 0; i < 3000; i++) picks[Gm.ChooseRandomGatchaSkinIndex(new[] { 1f, 0.5f, 0f })]++;
+        Assert.Equal(0, picks[2]);
+        Assert.InRange(picks[0] / (float)picks[1], 1.7f, 2.3f);
+        Assert.Equal(1, Gm.ChooseRandomGatchaSkinIndex(new[] { 0f, 1f }));
+    }
+
+    [Fact]
+    public void TheLastMissingPieceIsTheOneFoundAndCompletesTheSkin()
+    {
+        Menu();
+        SaveManager.Instance.UnlockSkin("robot");
+        for (int i = 0; i < 3; i++) SaveManager.Instance.AddGotchaPieceToSkinStatus("ninja", i);
+        Launch();
+        Do("tap FreeSkinPieceButton");
+        Engine.Run(1.2f);
+        Assert.Equal(new[] { true, true, true, true }, State.skinsStatus.Single(s => s.name == "ninja").gatchaSkinPieceArray);
+        Assert.Contains("(4/4)", Ui.deadPanel.pieceCountText.text);
+        Assert.True(Engine.RunUntil(() => Top(Panel.Type.SkinUnlock), 6));
+        Engine.Run(0.2f);
+        Assert.False(Skin("ninja").isLocked);
+        Launch();
+        Assert.False(Skin("ninja").isLocked);
+        Assert.Contains("FreeSkinPieceButton", Screen());
+        SaveManager.Instance.UnlockSkin("snow");
+        Launch();
+        Assert.DoesNotContain("FreeSkinPieceButton", Screen());
+    }
+}
