@@ -142,6 +142,7 @@ namespace StandIn
                     w.WriteLine(go.name);
                     foreach (Transform ch in go.transform) PrintUi(w, ch, 1);
                 }
+            WorldScreen.Print(w);
         }
 
         static void PrintUi(TextWriter w, Transform t, int depth)
