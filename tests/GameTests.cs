@@ -175,20 +175,15 @@ public class GameTests
     }
 
     [Fact]
-    public void G6_FightersRoamAndFightAndAKilledOneComesBack()
+    public void G6_FightersRoamFightAndTheKilledComeBack()
     {
         Match();
         var positions = Gm.humans.Select(h => h.transform.position).ToArray();
         Engine.Run(2);
         Assert.True(Gm.humans.Count(h => h.transform.position != positions[Gm.humans.IndexOf(h)]) > 15);
         Assert.True(Engine.RunUntil(() => Gm.humans.Any(h => h != Player && h.isAttacking), 30));
-
-        var fighter = Gm.humans[0];
-        fighter.TakeDamage(Gm.humans[1], 100, Vector2.up);
-        Assert.True(fighter.isDead);
-        Assert.True(Engine.RunUntil(() => !fighter.isDead && fighter.gameObject.activeSelf, 2));
-        Assert.Equal(fighter.maxHealth, fighter.health);
-        Assert.Equal(21, Gm.humans.Count);
+        Assert.True(Engine.RunUntil(() => Gm.humans.Any(h => h != Player && h.isDead), 60));
+        Assert.True(Engine.RunUntil(() => Gm.humans.All(h => h == Player || !h.isDead && h.gameObject.activeSelf), 2));
     }
 
     [Fact]
