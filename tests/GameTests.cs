@@ -117,12 +117,15 @@ public class GameTests
         Assert.True(Player.gameObject.activeSelf);
 
         Menu();
+        tutorial = Ui.tutorialPanel;
         Do("tap HelpButton");
         Assert.True(Top(Panel.Type.Tutorial));
-        Engine.Run(3.1f);
-        Assert.Equal(tutorial.sprintString, tutorial.tutorialText.text);
         Do("tap TutorialCloseButton");
         Assert.True(Top(Panel.Type.Dead));
+        Do("tap HelpButton");
+        Assert.Equal(tutorial.attackString, tutorial.tutorialText.text);
+        Engine.Run(3.1f);
+        Assert.Equal(tutorial.sprintString, tutorial.tutorialText.text);
     }
 
     [Fact]

@@ -23,7 +23,7 @@ public partial class GameScene
     Image[] scoreboardBackgrounds;
     Transform reviveHeart;
     Image reviveHeartImage, levelBarImage, attackGlow;
-    Button reviveButton, watchAdOkButton, dashButton;
+    Button reviveButton, watchAdOkButton, dashButton, helpButton;
     Animator biteAnimation;
     InputField firstNameInput, deadNameInput;
     GameObject firstTitle, firstChristmasTitle, screenshotCanvas, screenshotCamera;
@@ -225,7 +225,7 @@ public partial class GameScene
         deadNameInput = Input("DeadNameInput", t, "Enter a nickname...");
         Wire(deadNameInput.onEndEdit, gm, "SavePlayerName");
         dead.defaultPlayButton = Btn("PlayButton", t, "PLAY", gm, "ClickedPlayButton", "Dead").gameObject;
-        var help = Btn("HelpButton", t, "?", gm, "GetTutorialScene", false);
+        helpButton = Btn("HelpButton", t, "?", gm, "GetTutorialScene", false);
         var skins = Btn("SkinsButton", t, "SKINS", gm, "GetSkinsScene");
         dead.skinButtonAnimation = Add<SkeletonGraphic>(Ui("SkinsButtonSkin", skins.transform));
         dead.skinsButtonNewIcon = Label("NewIcon", skins.transform, "NEW").gameObject;
@@ -353,6 +353,8 @@ public partial class GameScene
         Add<RawImage>(Ui("TutorialImage", box));
         tutorial.tutorialText = Label("TutorialText", box, "");
         Btn("TutorialCloseButton", tutorial.transform, "OK", gm, "CloseTutorial");
+        // Closing the tutorial stops and hides its video; the help button starts it again from its first frame.
+        Wire(helpButton.onClick, tutorial, "RestartTutorialVideo1");
         return tutorial;
     }
 

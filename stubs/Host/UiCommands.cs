@@ -22,7 +22,7 @@ namespace StandIn
     {
         public static readonly List<Func<Component, string>> Describers = new List<Func<Component, string>>
         {
-            c => c is Text t && t.enabled && t.text.Length > 0 ? "\"" + t.text.Replace("\n", " | ") + "\"" : null,
+            c => c is Text t && t.enabled && t.color.a > 0 && t.text.Length > 0 ? "\"" + t.text.Replace("\n", " | ") + "\"" : null,
         };
     }
 
