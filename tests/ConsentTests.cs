@@ -31,14 +31,8 @@ public class ConsentTests : IDisposable
 
     static GDPRService Service => GDPRService.GetInstance();
 
-    static void Do(string command) => ConsoleHost.Execute(command);
-
-    static string Screen()
-    {
-        var w = new StringWriter();
-        ConsoleHost.ScreenPrinter(w);
-        return w.ToString();
-    }
+    static void Do(string command) => TestGame.Do(command);
+    static string Screen() => TestGame.Screen();
 
     static bool Shown(string title) => Screen().Contains("Title: \"" + title + "\"");
 

@@ -16,23 +16,10 @@ public class GameTests
     static UIManager Ui => UIManager.Instance;
     static SaveState State => SaveManager.Instance.state;
 
-    static void Do(string command) => ConsoleHost.Execute(command);
+    static void Do(string command) => TestGame.Do(command);
+    static string Screen() => TestGame.Screen();
 
-    static string Screen()
-    {
-        var w = new StringWriter();
-        ConsoleHost.ScreenPrinter(w);
-        return w.ToString();
-    }
-
-    // A device that has played before: the tutorial seen, the menu (the Dead panel) at launch.
-    static void Menu()
-    {
-        TestGame.NewDevice();
-        PlayerPrefs.SetInt("TutorialSeen", 1);
-        SaveManager.Instance.SetFirstPlay(false);
-        TestGame.Restart();
-    }
+    static void Menu() => TestGame.ReturningDevice();
 
     static void Match()
     {

@@ -18,22 +18,14 @@ public class MenuTests
     static SaveState State => SaveManager.Instance.state;
     static SkinController Skin(string name) => Gm.skinsList.Single(s => s.skinName == name);
     static bool Top(Panel.Type type) => Ui.GetTopPanelOrPopupType() == type;
-    static void Do(string command) => ConsoleHost.Execute(command);
-
-    static string Screen()
-    {
-        var w = new StringWriter();
-        ConsoleHost.ScreenPrinter(w);
-        return w.ToString();
-    }
+    static void Do(string command) => TestGame.Do(command);
+    static string Screen() => TestGame.Screen();
 
     // A device that has played before: the menu (the Dead panel) at launch, its rewarded video loaded.
     static void Menu()
     {
-        TestGame.NewDevice();
-        PlayerPrefs.SetInt("TutorialSeen", 1);
-        SaveManager.Instance.SetFirstPlay(false);
-        Launch();
+        TestGame.ReturningDevice();
+        Engine.Step();
     }
 
     static void Launch()

@@ -8,7 +8,8 @@ using Xunit;
 
 /// <summary>
 /// Starts the game the way the program does, in a data folder of its own, so each test begins on a
-/// new device; Restart starts the app again on the same device.
+/// new device; Restart starts the app again on the same device. Do and Screen are the console host's
+/// commands and screen, as a player types and reads them.
 /// </summary>
 public static class TestGame
 {
@@ -19,6 +20,24 @@ public static class TestGame
         DataDir = Path.Combine(Path.GetTempPath(), "arena-tests", Guid.NewGuid().ToString("N"));
         Engine.Settings["STANDIN_DATA_DIR"] = DataDir;
         Restart();
+    }
+
+    // A device that has played before: the tutorial seen, the menu (the Dead panel) at launch.
+    public static void ReturningDevice()
+    {
+        NewDevice();
+        UnityEngine.PlayerPrefs.SetInt("TutorialSeen", 1);
+        SaveManager.Instance.SetFirstPlay(false);
+        Restart();
+    }
+
+    public static void Do(string command) => ConsoleHost.Execute(command);
+
+    public static string Screen()
+    {
+        var w = new StringWriter();
+        ConsoleHost.ScreenPrinter(w);
+        return w.ToString();
     }
 
     public static void Restart()

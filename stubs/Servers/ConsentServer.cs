@@ -86,11 +86,11 @@ namespace StandIn.Servers
             string dataDir = FindDataDirectory();
             termsContent = File.ReadAllText(Path.Combine(dataDir, "terms.txt"));
             privacyContent = File.ReadAllText(Path.Combine(dataDir, "privacy.txt"));
-            termsHash = ServerSettings.Get("STANDIN_CONSENT_TERMS_VERSION", HashOf(termsContent));
-            privacyHash = ServerSettings.Get("STANDIN_CONSENT_PRIVACY_VERSION", HashOf(privacyContent));
+            termsHash = StandIn.Engine.Setting("STANDIN_CONSENT_TERMS_VERSION", HashOf(termsContent));
+            privacyHash = StandIn.Engine.Setting("STANDIN_CONSENT_PRIVACY_VERSION", HashOf(privacyContent));
             regionRequiresConsent = ServerSettings.GetBool("STANDIN_CONSENT_GDPR", true);
-            requiredApiKey = ServerSettings.Get("STANDIN_CONSENT_API_KEY", null);
-            stateFile = ServerSettings.Get("STANDIN_CONSENT_STATE_FILE", null);
+            requiredApiKey = StandIn.Engine.Setting("STANDIN_CONSENT_API_KEY", null);
+            stateFile = StandIn.Engine.Setting("STANDIN_CONSENT_STATE_FILE", null);
             LoadState();
         }
 
@@ -307,7 +307,7 @@ namespace StandIn.Servers
         private static string FindDataDirectory([CallerFilePath] string sourceFile = "")
         {
             var candidates = new List<string>();
-            string configured = ServerSettings.Get("STANDIN_CONSENT_DATA_DIR", null);
+            string configured = StandIn.Engine.Setting("STANDIN_CONSENT_DATA_DIR", null);
             if (configured != null) candidates.Add(configured);
             foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
             {

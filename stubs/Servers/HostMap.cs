@@ -33,7 +33,7 @@ namespace StandIn.Servers
             get
             {
                 var map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                string setting = ServerSettings.Get("STANDIN_HOST_MAP", null) ?? DefaultSetting();
+                string setting = StandIn.Engine.Setting("STANDIN_HOST_MAP", null) ?? DefaultSetting();
                 foreach (string entry in setting.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     int eq = entry.IndexOf('=');

@@ -21,29 +21,16 @@ namespace StandIn.Servers
         public const string DefaultReceiptKey = "dalravo-standin-receipt-key";
 
         /// <summary>STANDIN_CONSENT_PORT, default 8711.</summary>
-        public static int ConsentPort => GetInt("STANDIN_CONSENT_PORT", DefaultConsentPort);
+        public static int ConsentPort => StandIn.Engine.SettingInt("STANDIN_CONSENT_PORT", DefaultConsentPort);
         /// <summary>STANDIN_RECEIPT_PORT, default 8712.</summary>
-        public static int ReceiptPort => GetInt("STANDIN_RECEIPT_PORT", DefaultReceiptPort);
+        public static int ReceiptPort => StandIn.Engine.SettingInt("STANDIN_RECEIPT_PORT", DefaultReceiptPort);
         /// <summary>STANDIN_RECEIPT_KEY: shared secret of the receipt request encryption (the game's IAPServerValidatorSettings.securityKey).</summary>
-        public static string ReceiptKey => Get("STANDIN_RECEIPT_KEY", DefaultReceiptKey);
+        public static string ReceiptKey => StandIn.Engine.Setting("STANDIN_RECEIPT_KEY", DefaultReceiptKey);
 
-        /// <summary>The engine stand-in's setting (in-process StandIn.Engine.Settings, else the environment variable).</summary>
-        public static string Get(string name, string defaultValue)
-        {
-            return StandIn.Engine.Setting(name, defaultValue);
-        }
-
-        public static int GetInt(string name, int defaultValue)
-        {
-            string value = Get(name, null);
-            return int.TryParse(value, out int result) ? result : defaultValue;
-        }
-
+        /// <summary>A yes/no setting of the engine stand-in: 1/true/yes/on or 0/false/no/off.</summary>
         public static bool GetBool(string name, bool defaultValue)
         {
-            string value = Get(name, null);
-            if (string.IsNullOrEmpty(value)) return defaultValue;
-            switch (value.Trim().ToLowerInvariant())
+            switch ((StandIn.Engine.Setting(name) ?? "").Trim().ToLowerInvariant())
             {
                 case "1": case "true": case "yes": case "on": return true;
                 case "0": case "false": case "no": case "off": return false;
@@ -187,7 +174,7 @@ namespace StandIn.Servers
                     Method = req.HttpMethod.ToUpperInvariant(),
                     Path = NormalizePath(req.Url.AbsolutePath),
                     RawQuery = rawQuery,
-                    Query = ParseQuery(rawQuery),
+                    Query = req.QueryString,
                     Body = body,
                     ContentType = req.ContentType,
                 };
@@ -222,24 +209,6 @@ namespace StandIn.Servers
             path = path.TrimEnd('/');
             return path.Length == 0 ? "/" : path;
         }
-
-        /// <summary>Parses a query string (no leading '?'): '+' is a space, %XX escapes decoded; the first value of a name wins.</summary>
-        public static NameValueCollection ParseQuery(string query)
-        {
-            var result = new NameValueCollection(StringComparer.Ordinal);
-            if (string.IsNullOrEmpty(query)) return result;
-            foreach (string part in query.Split('&'))
-            {
-                if (part.Length == 0) continue;
-                int eq = part.IndexOf('=');
-                string name = Decode(eq < 0 ? part : part.Substring(0, eq));
-                string value = eq < 0 ? string.Empty : Decode(part.Substring(eq + 1));
-                if (result[name] == null) result[name] = value;
-            }
-            return result;
-        }
-
-        private static string Decode(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
 
         private static int FreeLoopbackPort()
         {
