@@ -67,7 +67,7 @@ namespace Example
             foreach (var state in new[] { ReceiptState.Verified, ReceiptState.Pending, ReceiptState.Invalid })
             {
                 string transaction = "example-" + state.ToString().ToLowerInvariant();
-                StubServers.Receipt.RegisterReceipt(transaction, state, "coins_100");
+                StubServers.Receipt.RegisterReceipt(transaction, state);
                 string receipt = "{\"Store\":\"GooglePlay\",\"TransactionID\":\"" + transaction + "\",\"Payload\":\"{}\"}";
                 var product = new Product(new ProductDefinition("coins_100", ProductType.Consumable), null, receipt);
 

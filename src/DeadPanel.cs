@@ -145,7 +145,7 @@ public class DeadPanel : Panel
 	
     private void OnEnable()
     {
-        freeSkinPieceButton.gameObject.SetActive(CanShowFreeSkinPieceButton());
+        freeSkinPieceButton.gameObject.SetActive(false);
         errorPopup.SetActive(false);
 
         if (freeSkinPieceButton.gameObject.activeSelf)

@@ -758,7 +758,7 @@ public class GameManager : MonoBehaviour
 
         HandleAppTrackingInitialize();
 
-        watchAdOkButton.gameObject.SetActive(true);
+        watchAdOkButton.gameObject.SetActive(false);
     }
 #endregion
 
@@ -1270,17 +1270,13 @@ public class GameManager : MonoBehaviour
         else if (playerController.isStartingFromRevive == true)
         {
             IAPHandler.Instance.AllGGTimeChaPin();
-            playerController.isStartingFromRevive = false;
         }
 
         if (screenshotTaken)
             Debug.Log("出现拍照分享界面");
 
-        if (DalraVo.TransportLayer.SessionCounter.SessionCount >= 3 && !isRated)
-        {
+        if (DalraVo.TransportLayer.SessionCounter.SessionCount >= 3)
             Debug.Log("出现分享评级界面");
-            UIManager.Instance.AddToPreviousPanels(Panel.Type.Rate);
-        }
 
         SaveManager.Instance.SetLastKill(playerKillCount);
         SaveManager.Instance.SetLastScore(playerScore);
@@ -1388,6 +1384,7 @@ public class GameManager : MonoBehaviour
             AnalyticUtility.SendEvent("GD_Player_GameResult_SurvivalTimeRevived_" + equippedSkinHeader, (int)playerDieTime);
             AnalyticUtility.LogGD_PlayerEvent("GameResult", "SurvivalTimeRevived", equippedSkinHeader, (int)playerDieTime);
         }
+        playerController.isStartingFromRevive = false;
 
         AnalyticUtility.SendEvent("GD_Player_GameResult_MaxCombo_" + equippedSkinHeader, playerMaxCombo);
         AnalyticUtility.LogGD_PlayerEvent("GameResult", "MaxCombo", equippedSkinHeader, playerMaxCombo);
@@ -1656,15 +1653,6 @@ public class GameManager : MonoBehaviour
     public void TakeScreenshot(int screenshotType)
     {
 		Debug.Log("拍照按下！！！！");
-        screenshotTaken = true;
-        StartCoroutine(UIManager.Instance.gamePanel.TempScreenshotTaker());
-        StartCoroutine(ScreenshotTaker((CaptureScreenshot.ScreenshotType)screenshotType));
-    }
-
-    IEnumerator ScreenshotTaker(CaptureScreenshot.ScreenshotType screenshotType)
-    {
-        yield return CaptureScreenshot.instance.TakeScreenshotCoroutine(screenshotType);
-        UIManager.Instance.ShowPanel(Panel.Type.Screenshot, false, false);
     }
 
     public void CloseScreenShotScreen()
@@ -2644,7 +2632,7 @@ public class GameManager : MonoBehaviour
 
     public void ReviveUI()
     {
-        Transform[] ts = reviveScoreText.transform.parent.parent.parent.GetComponentsInChildren<Transform>();
+        Transform[] ts = reviveScoreText.transform.parent.parent.parent.GetComponentsInChildren<Transform>(true);
 
         for (int i = 0; i < ts.Length; i++)
         {

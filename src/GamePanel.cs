@@ -135,7 +135,7 @@ public class GamePanel : Panel
 
         downIndicatorAnchoredPos = new Vector2(0, -canvas.sizeDelta.y / 2 + canvas.sizeDelta.y / 2 * 0.56f);
 
-        takeScreenshotButtonObject.SetActive(true);
+        takeScreenshotButtonObject.SetActive(false);
     }
 
     private void OnEnable()
@@ -331,7 +331,7 @@ public class GamePanel : Panel
         leaderBoard.anchoredPosition = leaderboardFirstPosition;
         playerBoard.anchoredPosition = playerboardFirstPosition;
         screenshotTitleObject.SetActive(false);
-        takeScreenshotButtonObject.SetActive(true);
+        takeScreenshotButtonObject.SetActive(false);
         attackButtonObject.SetActive(true);
         skillButtonObject.SetActive(true);
         joystickObject.SetActive(true);

@@ -274,6 +274,7 @@ public class SkinController : MonoBehaviour
             equippedTextImage.SetActive(false);
             gameObject.GetComponent<RectTransform>().localScale = Vector3.one;
             SetButtons();
+            SetUIForEvents();
         }
     }
     

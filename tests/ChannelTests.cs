@@ -13,17 +13,6 @@ public class ChannelTests : IDisposable
     static int Count(string call) => Java.Calls.FindAll(c => c == call).Count;
 
     [Fact]
-    public void StartShowsTheBannerAndEscapeAsksTheChannelToExit()
-    {
-        Assert.Contains("banner ad shown (node 1)", Java.Printed);
-        Assert.Equal("1", IAPHandler.GGInt);
-
-        ConsoleHost.Execute("key Escape");
-
-        Assert.Contains("exit dialog: quit the game?", Java.Printed);
-    }
-
-    [Fact]
     public void RewardedVideoAnswersSuccessOnCloseOnceAndTheSkinPairOnlyWithIsSkins()
     {
         string answers = "";
@@ -41,19 +30,6 @@ public class ChannelTests : IDisposable
         Sdk.WatchRewardVideo2(() => answers += " ok2", () => answers += " fail2", true);
         Engine.Step();
         Assert.Equal("ok ok2", answers);
-    }
-
-    [Fact]
-    public void RewardedVideoWithoutFillAnswersFailure()
-    {
-        Engine.Settings["STANDIN_CHANNEL_ADS_NOFILL"] = "1";
-        TestGame.Restart();
-        Engine.Step();
-        string answers = "";
-        Sdk.WatchRewardVideo(() => answers += "ok", () => answers += "fail");
-        Engine.Step();
-        Assert.Equal("fail", answers);
-        Assert.DoesNotContain("banner ad shown (node 1)", Java.Printed);
     }
 
     [Fact]

@@ -85,9 +85,12 @@ public class ConsentTests : IDisposable
     }
 
     [Fact]
-    public void DataRequestsByEmailReachTheServerAndAnEmptyEmailShowsTheError()
+    public void DataRequestsByEmailReachTheServerOnceAndAnEmptyEmailShowsTheError()
     {
+        // Settings opened a second time: one tap still sends one request.
         AcceptTermsAndConsent();
+        OpenSettings();
+        Do("tap SettingsCloseButton");
         OpenSettings();
         Do("tap RequestDataButton");
         Do("tap FormPositiveButton");
@@ -101,6 +104,7 @@ public class ConsentTests : IDisposable
         Do("type EmailInput player@example.com");
         Do("tap FormNegativeButton");
         Assert.True(Engine.RunUntil(() => server.DeleteRequests.Count == 1 && server.InfoRequests.Count == 1, 5f));
+        Engine.Run(1f);
         Assert.Equal("player@example.com", server.InfoRequests.Single().Email);
         Assert.Equal("player@example.com", server.DeleteRequests.Single().Email);
         Assert.False(Shown("Something Went Wrong"));
@@ -140,7 +144,7 @@ public class ConsentTests : IDisposable
     }
 
     [Fact]
-    public void WithoutTheServerTheGameStartsAndAsksNothing()
+    public void WithoutTheServerTheGameStartsAsksNothingAndTheSettingsShowTheGamesOwnTexts()
     {
         server.Stop();
         TestGame.NewDevice();
@@ -148,5 +152,10 @@ public class ConsentTests : IDisposable
         Assert.DoesNotContain("Title:", Screen());
         Assert.DoesNotContain("Please wait", Screen());
         Assert.False(Service.IsCompliant());
+
+        OpenSettings();
+        Assert.Contains(server.PrivacyContent.Split('\n')[0], Screen());
+        Do("tap TermsTab");
+        Assert.Contains(server.TermsContent.Split('\n')[0], Screen());
     }
 }

@@ -4,6 +4,7 @@ using StandIn;
 using StandIn.Services;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The game as the start builds it, played through the console host's commands and the frame loop: one test per
@@ -11,22 +12,6 @@ using Xunit;
 /// </summary>
 public class GameTests
 {
-    static GameManager Gm => GameManager.Instance;
-    static Human Player => Gm.player;
-    static UIManager Ui => UIManager.Instance;
-    static SaveState State => SaveManager.Instance.state;
-
-    static void Do(string command) => TestGame.Do(command);
-    static string Screen() => TestGame.Screen();
-
-    static void Menu() => TestGame.ReturningDevice();
-
-    static void Match()
-    {
-        Menu();
-        Do("tap PlayButton");
-    }
-
     // A fighter that stands still right in front of the player, who faces down when a match starts.
     static Human Victim()
     {
@@ -43,14 +28,6 @@ public class GameTests
         Do("hold AttackButton");
         Do("release AttackButton");
         Engine.Run(0.5f);
-    }
-
-    static bool Top(Panel.Type type) => Ui.GetTopPanelOrPopupType() == type;
-
-    static void Die()
-    {
-        Player.TakeDamage(Gm.humans[1], 100, Vector2.up);
-        Assert.True(Engine.RunUntil(() => Top(Panel.Type.Revive), 3));
     }
 
     [Fact]
@@ -209,6 +186,25 @@ public class GameTests
     }
 
     [Fact]
+    public void G7_APotionBittenAwayComesBackWhereItIsSpawned()
+    {
+        // Its knock-back tween still runs after the bite returned it to the pool.
+        Match();
+        var potion = PoolManager.Instance.Spawn("HealthPotion", Player.transform.position + Vector3.up * -1, Quaternion.identity).GetComponent<HealthPotion>();
+        potion.SetHealLevel(1);
+        Player.SetHealth(40);
+        Do("hold AttackButton");
+        Do("release AttackButton");
+        Assert.True(Engine.RunUntil(() => !potion.gameObject.activeSelf, 0.5f));
+        Engine.Run(0.1f);
+
+        var place = new Vector3(30, -20, 0);
+        while (PoolManager.Instance.Spawn("HealthPotion", place, Quaternion.identity) != potion.gameObject) { }
+        Engine.Run(0.5f);
+        Assert.True((potion.transform.position - place).magnitude < 1);
+    }
+
+    [Fact]
     public void G8_BitesCrackACrateAndTheBreakGivesBonusScoreOrASkinPiece()
     {
         Match();
@@ -220,18 +216,23 @@ public class GameTests
         Bite();
         Assert.Same(Gm.crateSprites[2], crate.sprt.sprite);
 
-        int score = Gm.playerScore;
+        // With the stand-in's seed the first two breaks give the bonus score, the third a skin piece.
         Bite();
         Assert.False(crate.gameObject.activeSelf);
         Assert.DoesNotContain(crate, Gm.crates);
         Engine.Run(1);
-        if (Gm.playerScore == score + 250)
-            Assert.Equal("+250", Ui.gamePanel.crateBonusScoreText.text);
-        else
+        Assert.Equal(250, Gm.playerScore);
+        Assert.Equal("+250", Ui.gamePanel.crateBonusScoreText.text);
+        Assert.DoesNotContain(State.skinsStatus.SelectMany(s => s.gatchaSkinPieceArray), p => p);
+
+        for (int i = 0; i < 2; i++)
         {
-            Assert.Single(State.skinsStatus.SelectMany(s => s.gatchaSkinPieceArray), p => p);
-            Assert.Contains("碎片", Ui.gamePanel.foundPieceText.text);
+            Gm.crates[0].transform.position = Player.transform.position + Vector3.up * -1 * 1.5f;
+            Bite(); Bite(); Bite();
+            Engine.Run(1);
         }
+        Assert.Single(State.skinsStatus.SelectMany(s => s.gatchaSkinPieceArray), p => p);
+        Assert.Contains("碎片", Ui.gamePanel.foundPieceText.text);
     }
 
     [Fact]
@@ -247,6 +248,7 @@ public class GameTests
         Assert.StartsWith("淘汰于 '", Player.indicatorText.text);
         Assert.Equal("300", Gm.reviveScoreText.text);
         Assert.Contains("NoThanksButton", Screen());
+        Assert.Contains("Question: \"观看广告免费复活？\"", Screen());
 
         int interstitials = AdNetwork.Log.Count(l => l == "show interstitial");
         Do("tap NoThanksButton");
@@ -276,6 +278,14 @@ public class GameTests
         Assert.True(Top(Panel.Type.Game));
         Assert.Equal((300, 1, 2, 2), (Gm.playerScore, Gm.playerKillCount, Player.currentLevel, (int)Gm.playerDieTime));
         Assert.Equal(1, Time.timeScale);
+
+        // The revived game's end is reported as revived.
+        int reported = Analytics.Events.Count;
+        Player.TakeDamage(Gm.humans[1], 1000, Vector2.up);
+        Assert.True(Engine.RunUntil(() => Ui.GetCurrentPanelType() == Panel.Type.Dead, 5));
+        var events = Analytics.Events.Skip(reported).Select(e => e.Name).ToList();
+        Assert.Contains("GD_Player_GameResult_SurvivalTimeRevived", events);
+        Assert.DoesNotContain("GD_Player_GameResult_SurvivalTimeNoRevived", events);
     }
 
     [Fact]
@@ -306,13 +316,33 @@ public class GameTests
     }
 
     [Fact]
-    public void G23_TheBannerIsShownAgainEvery15Seconds()
+    public void G23_TheBannerIsShownAgainEvery15SecondsAndAnIconAdWithNoFillEvery60()
     {
+        // The banner countdown is the SDK manager's static: a new process starts it at 15 s.
+        var flags = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        var bannerTime = typeof(GalroMexSDKManager).GetField("bannerTime", flags);
+        var iconTime = typeof(GalroMexSDKManager).GetField("isLoadIconAdTime", flags);
+        int Shows() => Java.Calls.Count(c => c == "ChannelAdsClient.ShowChannelAds()");
+        bannerTime.SetValue(null, 15f);
         TestGame.NewDevice();
-        int shows = Java.Calls.Count(c => c == "ChannelAdsClient.ShowChannelAds()");
+        int shows = Shows();
         Engine.Run(31);
-        // The countdown is the SDK manager's static, kept from an earlier start in this process.
-        Assert.InRange(Java.Calls.Count(c => c == "ChannelAdsClient.ShowChannelAds()") - shows, 2, 3);
+        Assert.Equal(2, Shows() - shows);
+        Assert.Equal(60f, iconTime.GetValue(GalroMexSDKManager.instance));
+
+        // With no fill the icon ad is not loaded: it is shown again when its 60 s run out, and waits 60 s more.
+        Engine.Settings["STANDIN_CHANNEL_ADS_NOFILL"] = "1";
+        try
+        {
+            TestGame.NewDevice();
+            Engine.Run(59.5f);
+            Assert.InRange((float)iconTime.GetValue(GalroMexSDKManager.instance), 0f, 1f);
+            shows = Shows();
+            Engine.Run(1);
+            Assert.InRange((float)iconTime.GetValue(GalroMexSDKManager.instance), 59f, 60f);
+            Assert.True(Shows() > shows);
+        }
+        finally { Engine.Settings.Remove("STANDIN_CHANNEL_ADS_NOFILL"); }
     }
 
     [Fact]
@@ -350,33 +380,59 @@ public class GameTests
     [Fact]
     public void G27_GoingOfflineOrOnlineReachesTheSkinsTryButtons()
     {
-        TestGame.NewDevice();
-        var tryButton = Gm.skinsList.Single(s => s.skinName == "pirate").tryButton;
-        Assert.True(Gm.hasInternetConnection);
-        Assert.True(tryButton.activeSelf);
-
-        IAPHandler.GGInt = "0";
-        Engine.Settings["STANDIN_NETWORK"] = "none";
+        // The channel's getGGint turns the try buttons off; the network change is what reaches them.
+        Engine.Settings["STANDIN_CHANNEL_GGINT"] = "0";
         try
         {
+            TestGame.NewDevice();
+            var tryButton = Skin("medic").tryButton;
+            tryButton.SetActive(true);
+            Assert.True(Gm.hasInternetConnection);
+
+            Engine.Settings["STANDIN_NETWORK"] = "none";
             Engine.Step();
             Assert.False(Gm.hasInternetConnection);
             Assert.False(tryButton.activeSelf);
         }
-        finally { Engine.Settings.Remove("STANDIN_NETWORK"); }
+        finally { Engine.Settings.Remove("STANDIN_NETWORK"); Engine.Settings.Remove("STANDIN_CHANNEL_GGINT"); }
     }
 
     [Fact]
-    public void G28_AfterTwoPlaysTheNotificationPermissionIsAskedOnlyOnThatLaunch()
+    public void G28_AfterTwoPlaysTheNotificationPermissionIsAskedOnceOnThatLaunch()
     {
         Menu();
         Assert.Equal(0, PushNotifications.PermissionPrompts);
         PlayerPrefs.SetInt("PlayCount", 2);
-        TestGame.Restart();
-        Assert.True(PushNotifications.PermissionPrompts > 0);
+        Launch();
+        Assert.Equal(1, PushNotifications.PermissionPrompts);
+
+        // The game's end and the interstitial it returns from ask nothing more.
+        Do("tap PlayButton");
+        DieToMenu();
+        Engine.Run(2);
+        Assert.Equal(1, PushNotifications.PermissionPrompts);
         Assert.Equal(1, PlayerPrefs.GetInt("IsNotificationPermissionShown"));
         TestGame.Restart();
         Assert.Equal(0, PushNotifications.PermissionPrompts);
+    }
+
+    [Fact]
+    public void PoolRunsOutThenTakesBackWhatIsDespawned()
+    {
+        TestGame.NewDevice();
+        // The start fills the map with every crate the pool holds.
+        var pools = PoolManager.Instance;
+        Assert.Null(pools.Spawn("Crate", Vector3.one, Quaternion.identity));
+
+        var crate = pools.activeCratesList[0].gameObject;
+        pools.Despawn(crate);
+        Assert.False(crate.activeSelf);
+        Assert.DoesNotContain(pools.activeCratesList, t => t == crate.transform);
+
+        Assert.Same(crate, pools.Spawn("Crate", new Vector3(4, 5, 0), Quaternion.identity));
+        Assert.Equal(new Vector3(4, 5, 0), crate.transform.position);
+        Assert.Contains(pools.activeCratesList, t => t == crate.transform);
+        Assert.Null(pools.Spawn("Crate", Vector3.one, Quaternion.identity));
     }
 
     [Fact]

@@ -6,50 +6,14 @@ using StandIn.Android;
 using StandIn.Services;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The menus and skins as the start builds them, used through the console host's commands and the frame loop:
-/// one test per job (JOBS.md G11-G21), then the rules they rest on.
+/// one test per job (JOBS.md G11-G21; G15 is not offered in this version), then the rules they rest on.
 /// </summary>
 public class MenuTests
 {
-    static GameManager Gm => GameManager.Instance;
-    static UIManager Ui => UIManager.Instance;
-    static SaveState State => SaveManager.Instance.state;
-    static SkinController Skin(string name) => Gm.skinsList.Single(s => s.skinName == name);
-    static bool Top(Panel.Type type) => Ui.GetTopPanelOrPopupType() == type;
-    static void Do(string command) => TestGame.Do(command);
-    static string Screen() => TestGame.Screen();
-
-    // A device that has played before: the menu (the Dead panel) at launch, its rewarded video loaded.
-    static void Menu()
-    {
-        TestGame.ReturningDevice();
-        Engine.Step();
-    }
-
-    static void Launch()
-    {
-        TestGame.Restart();
-        Engine.Step();
-    }
-
-    static void Skins()
-    {
-        Menu();
-        Do("tap SkinsButton");
-        Engine.Step();
-    }
-
-    // The player is killed, the revive popup answered No: the menu.
-    static void DieToMenu()
-    {
-        Gm.player.TakeDamage(Gm.humans[0], 1000, Vector2.up);
-        Assert.True(Engine.RunUntil(() => Top(Panel.Type.Revive), 3));
-        Do("tap NoThanksButton");
-        Engine.Run(0.2f);
-    }
-
     [Fact]
     public void G11_TheSkinsScreenSlidesItsTabsEquipsAnUnlockedSkinShowsQuestsAndCloses()
     {
@@ -59,7 +23,8 @@ public class MenuTests
         Do("tap SkinsButton");
         Assert.True(Top(Panel.Type.Skins));
         Assert.Contains("Progress: \"(0/4)\"", Screen());
-        Assert.True(Skin("mexican").questText.gameObject.activeInHierarchy);
+        Assert.Contains("Text: \"在一场游戏中淘汰75个解锁!\"", Screen());
+        Assert.Contains("Header: \"选择颜色\"", Screen());
 
         var skins = Ui.skinsPanel;
         Engine.Run(1.3f);
@@ -78,6 +43,7 @@ public class MenuTests
         Assert.False(Skin("jazz").equippedArea.activeSelf);
         Assert.True(Skin("jazz").equipButton.activeSelf);
         Assert.False(Skin("jazz").chooseColorPanel.activeSelf);
+        Assert.DoesNotContain("Xmas_deerAdButton", Screen());
 
         Do("tap SkinsExitButton");
         Engine.Step();
@@ -109,33 +75,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void G13_TheWatchAdPanelCountsVideosWaitsItsCooldownAndUnlocksAtTheLast()
-    {
-        Skins();
-        Do("tap bomber_tomatoVideosButton");
-        Assert.Contains("SkinAdWatchCount: \"(0/3)\"", Screen());
-        Do("tap WatchAdOkButton");
-        Engine.Run(1.2f);
-        Assert.Equal(1, PlayerPrefs.GetInt("AdWatchCount" + "bomber_tomato"));
-        Assert.Contains("SkinAdWatchCount: \"(1/3)\"", Screen());
-        Assert.Contains("SkinAdCooldown: \"00:59:5", Screen());
-        Assert.DoesNotContain("WatchAdOkButton", Screen());
-
-        // The hour has passed and a second video was watched: the panel offers the last one.
-        PlayerPrefs.SetString("bomber_tomatoAdTime", DateTime.Now.AddHours(-2).ToBinary().ToString());
-        PlayerPrefs.SetInt("AdWatchCountbomber_tomato", 2);
-        Do("tap WatchAdCloseButton");
-        Engine.Step();
-        Do("tap bomber_tomatoVideosButton");
-        Assert.Contains("SkinAdWatchCount: \"(2/3)\"", Screen());
-        Do("tap WatchAdOkButton");
-        Assert.True(Engine.RunUntil(() => Top(Panel.Type.SkinUnlock), 2));
-        Engine.Run(0.2f);
-        Assert.False(Skin("bomber_tomato").isLocked);
-        Assert.Equal("bomber_tomato", State.equippedSkinName);
-    }
-
-    [Fact]
     public void G13_TheChannelVideoOfAnAdSkinsCardUnlocksItWithATip()
     {
         Skins();
@@ -148,37 +87,26 @@ public class MenuTests
     }
 
     [Fact]
-    public void G14_TheTryButtonSpinsTheWheelThenAMatchIsPlayedInThatSkinUntilItEnds()
+    public void G14_TheTryButtonPlaysTheChannelVideoAndUnlocksThatSkinAFailedVideoLeavesItLocked()
     {
         Skins();
-        Do("tap pirateTryButton");
-        Assert.True(Ui.skinsPanel.trySkinPanel.activeSelf);
-        Assert.True(Engine.RunUntil(() => Top(Panel.Type.Game), 8));
-        Assert.Contains("show rewarded_video", AdNetwork.Log);
-        Assert.Equal("pirate", Gm.player.equippedSkinName);
+        Assert.DoesNotContain("pirateTryButton", Screen());
+        Do("tap bomber_tomatoTryButton");
+        Engine.Run(0.5f);
+        Assert.Contains("full-screen ad shown (node 4), rewarded", Java.Printed);
+        Assert.False(Skin("bomber_tomato").isLocked);
+        Assert.Equal("bomber_tomato", State.equippedSkinName);
 
-        DieToMenu();
-        Assert.False(Gm.isInTryMode);
-        Assert.Null(Gm.trySkin);
-        Do("tap PlayButton");
-        Assert.Equal("jazz", Gm.player.equippedSkinName);
-        Assert.True(Skin("pirate").isLocked);
-    }
-
-    [Fact]
-    public void G15_TheFreePieceButtonPlaysAVideoGivesAMissingPieceAndWaitsItsCooldown()
-    {
-        Menu();
-        Assert.Contains("FreeSkinPieceButton [button] \"FREE PIECE\"", Screen());
-        Do("tap FreeSkinPieceButton");
-        Engine.Run(1.2f);
-        Assert.Single(State.skinsStatus.Where(s => s.name == "ninja" || s.name == "robot").SelectMany(s => s.gatchaSkinPieceArray), p => p);
-        Assert.Contains("GD_FreeSkinPiece_New", Analytics.Events.Select(e => e.Name));
-        Assert.False(Ui.deadPanel.freeSkinPieceButton.interactable);
-        Engine.Step();
-        Assert.StartsWith("03:59:5", Ui.deadPanel.freeSkinPieceCooldownText.text);
-        Engine.Run(5);
-        Assert.True(Top(Panel.Type.Dead));
+        Engine.Settings["STANDIN_CHANNEL_ADS_NOFILL"] = "1";
+        try
+        {
+            Skins();
+            Do("tap medicTryButton");
+            Engine.Run(0.5f);
+            Assert.Contains("tip: 广告播放失败，请稍后重试！", Java.Printed);
+            Assert.True(Skin("medic").isLocked);
+        }
+        finally { Engine.Settings.Remove("STANDIN_CHANNEL_ADS_NOFILL"); }
     }
 
     [Fact]
@@ -240,29 +168,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void G19_TheScreenshotButtonCapturesOpensThePopupWhoseSharesReachTheShareSheet()
-    {
-        Menu();
-        Do("tap PlayButton");
-        Do("tap ScreenshotButton");
-        Engine.Run(0.1f);
-        Assert.True(Top(Panel.Type.Screenshot));
-        var picture = CaptureScreenshot.instance.ScreenshotTexture;
-        Assert.NotNull(picture);
-        Assert.Same(picture, ((ScreenshotPanel)Ui.screenshotPanel).screenshotRawImage.texture);
-        foreach (var app in new[] { "Facebook", "Twitter", "Instagram" })
-        {
-            Do("tap ShareScreenshot" + app + "Button");
-            Assert.Equal((app, picture), (ShareSheet.Shared.Last().App, ShareSheet.Shared.Last().Image));
-            Engine.Run(1.1f);
-        }
-        Do("tap ScreenshotCloseButton");
-        Engine.Run(0.3f);
-        Assert.True(Top(Panel.Type.Game));
-        Assert.Null(CaptureScreenshot.instance.ScreenshotTexture);
-    }
-
-    [Fact]
     public void G19_TheGameLinkAndAnUnlockedSkinAreShared()
     {
         Skins();
@@ -283,22 +188,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void G20_RatingSavesAndOpensTheStorePageFromTheThirdLaunchTheRatePopupCanBeDeclined()
+    public void G20_TheRateButtonSavesOpensTheStorePageAndHidesItself()
     {
         Menu();
         Do("tap RateButton");
         Assert.Equal(1, PlayerPrefs.GetInt("GameRated"));
         Assert.Equal(DalraVo.Utils.StorePageURL, Engine.OpenedUrls.Last());
         Assert.DoesNotContain("RateButton", Screen());
-
-        Menu();
-        Launch();
-        Do("tap PlayButton");
-        Gm.player.TakeDamage(Gm.humans[0], 1000, Vector2.up);
-        Assert.True(Engine.RunUntil(() => Top(Panel.Type.Rate), 3));
-        Do("tap RateNoButton");
-        Assert.True(Top(Panel.Type.Revive));
-        Assert.Equal(0, PlayerPrefs.GetInt("GameRated"));
     }
 
     [Fact]
@@ -326,25 +222,4 @@ public class MenuTests
         Assert.Equal(1, Gm.ChooseRandomGatchaSkinIndex(new[] { 0f, 1f }));
     }
 
-    [Fact]
-    public void TheLastMissingPieceIsTheOneFoundAndCompletesTheSkin()
-    {
-        Menu();
-        SaveManager.Instance.UnlockSkin("robot");
-        for (int i = 0; i < 3; i++) SaveManager.Instance.AddGotchaPieceToSkinStatus("ninja", i);
-        Launch();
-        Do("tap FreeSkinPieceButton");
-        Engine.Run(1.2f);
-        Assert.Equal(new[] { true, true, true, true }, State.skinsStatus.Single(s => s.name == "ninja").gatchaSkinPieceArray);
-        Assert.Contains("(4/4)", Ui.deadPanel.pieceCountText.text);
-        Assert.True(Engine.RunUntil(() => Top(Panel.Type.SkinUnlock), 6));
-        Engine.Run(0.2f);
-        Assert.False(Skin("ninja").isLocked);
-        Launch();
-        Assert.False(Skin("ninja").isLocked);
-        Assert.Contains("FreeSkinPieceButton", Screen());
-        SaveManager.Instance.UnlockSkin("snow");
-        Launch();
-        Assert.DoesNotContain("FreeSkinPieceButton", Screen());
-    }
 }

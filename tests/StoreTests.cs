@@ -12,7 +12,7 @@ using Xunit;
 
 public class StoreContainer : MonoBehaviour { }
 
-// S1, S2: IAPStoreManager against the billing stand-in and the receipt server stand-in (on a free port).
+// S1, S2: IAPStoreManager against the billing stand-in and the receipt server stand-in (on a free port); S3: NativeStore.
 public class StoreTests : IDisposable
 {
     readonly ReceiptServer server = new ReceiptServer();
@@ -54,7 +54,7 @@ public class StoreTests : IDisposable
     {
         Initialize();
         Billing.Paid = true;
-        store.PurchasePending += id => server.RegisterReceipt(Receipt(id), serverState, id);
+        store.PurchasePending += id => server.RegisterReceipt(Receipt(id), serverState);
         store.InitiatePurchase("coins_100");
         Engine.Step();
         Assert.Equal(PurchaseStatus.Pending, catalog.productList[0].purchaseStatus);
@@ -122,9 +122,17 @@ public class StoreTests : IDisposable
         Assert.Equal(new[] { Application.identifier, SystemInfo.deviceUniqueIdentifier, "wifi", "1" },
                      new[] { "bundle_id", "device_id", "connection_type", "build_number" }.Select(request.MetaField));
 
-        server.RegisterReceipt(Receipt("coins_100"), ReceiptState.Verified, "coins_100");
+        server.RegisterReceipt(Receipt("coins_100"), ReceiptState.Verified);
         Answered(2, 70);
         Assert.Equal(PurchaseStatus.Purchased, catalog.productList[0].purchaseStatus);
         Assert.Equal(new[] { "initialized", "pending coins_100", "completed coins_100" }, events);
+    }
+
+    [Fact]
+    public void S3_TheNativeStoreOpensTheStorePage()
+    {
+        INativeStore nativeStore = new NativeStore();
+        nativeStore.OpenStore("market://details?id=" + Application.identifier);
+        Assert.Equal("market://details?id=" + Application.identifier, Engine.OpenedUrls.Single());
     }
 }

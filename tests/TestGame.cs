@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using StandIn;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -9,11 +11,60 @@ using Xunit;
 /// <summary>
 /// Starts the game the way the program does, in a data folder of its own, so each test begins on a
 /// new device; Restart starts the app again on the same device. Do and Screen are the console host's
-/// commands and screen, as a player types and reads them.
+/// commands and screen, as a player types and reads them; the other helpers reach the menu, a match or
+/// the skins screen the way a player does. Test classes use them through `using static TestGame`.
 /// </summary>
 public static class TestGame
 {
     public static string DataDir;
+
+    public static GameManager Gm => GameManager.Instance;
+    public static Human Player => Gm.player;
+    public static UIManager Ui => UIManager.Instance;
+    public static SaveState State => SaveManager.Instance.state;
+    public static SkinController Skin(string name) => Gm.skinsList.Single(s => s.skinName == name);
+    public static bool Top(Panel.Type type) => Ui.GetTopPanelOrPopupType() == type;
+
+    // The menu of a device that has played before, its rewarded video loaded.
+    public static void Menu()
+    {
+        ReturningDevice();
+        Engine.Step();
+    }
+
+    public static void Match()
+    {
+        Menu();
+        Do("tap PlayButton");
+    }
+
+    public static void Skins()
+    {
+        Menu();
+        Do("tap SkinsButton");
+        Engine.Step();
+    }
+
+    public static void Launch()
+    {
+        Restart();
+        Engine.Step();
+    }
+
+    // The player is killed: the revive popup.
+    public static void Die()
+    {
+        Player.TakeDamage(Gm.humans[1], 1000, Vector2.up);
+        Assert.True(Engine.RunUntil(() => Top(Panel.Type.Revive), 3));
+    }
+
+    // The player is killed, the revive popup answered No: the menu.
+    public static void DieToMenu()
+    {
+        Die();
+        Do("tap NoThanksButton");
+        Engine.Run(0.2f);
+    }
 
     public static void NewDevice()
     {
@@ -26,7 +77,7 @@ public static class TestGame
     public static void ReturningDevice()
     {
         NewDevice();
-        UnityEngine.PlayerPrefs.SetInt("TutorialSeen", 1);
+        PlayerPrefs.SetInt("TutorialSeen", 1);
         SaveManager.Instance.SetFirstPlay(false);
         Restart();
     }

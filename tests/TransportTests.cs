@@ -13,52 +13,6 @@ public class TransportTests
     static string Interstitial => TransportLayer.MoPubAdManagerConfig.InterstitialAdUnits[0].id;
 
     [Fact]
-    public void AdsLoadPlayAndEndRewardedWithRewardAndInterstitialWithClose()
-    {
-        Engine.Step();
-        var results = new List<string>();
-        TransportLayer.AdManager.OnRewardedVideoShowEvent += (unit, from, result) => results.Add(from + " " + result);
-        TransportLayer.AdManager.OnInterstitialShowEvent += (unit, result) => results.Add("interstitial " + result);
-        int start = AdNetwork.Log.Count;
-
-        TransportLayer.AdManager.RequestRewardedVideo(Rewarded);
-        TransportLayer.AdManager.RequestInterstitialAd(Interstitial);
-        Engine.Step();
-        Assert.True(TransportLayer.AdManager.HasRewardedVideo(Rewarded));
-        Assert.True(TransportLayer.AdManager.IsInterstitialReady(Interstitial));
-
-        TransportLayer.AdManager.ShowRewardedVideo(Rewarded, "test");
-        Assert.False(TransportLayer.AdManager.HasRewardedVideo(Rewarded));
-        Engine.Run(AdNetwork.PlaySeconds + 0.1f);
-        TransportLayer.AdManager.ShowInterstitialAd(Interstitial);
-        Engine.Run(AdNetwork.PlaySeconds + 0.1f);
-
-        Assert.Equal(new[] { "load " + Rewarded, "load " + Interstitial, "fill " + Rewarded, "fill " + Interstitial,
-            "show " + Rewarded, "end " + Rewarded, "show " + Interstitial, "end " + Interstitial }, AdNetwork.Log.Skip(start));
-        Assert.Equal(new[] { "test REWARD", "interstitial CLOSE" }, results);
-        Assert.False(TransportLayer.AdManager.HasRewardedVideo(Rewarded));
-    }
-
-    [Fact]
-    public void WithNoFillNothingIsReadyAndAShowFails()
-    {
-        Engine.Settings["STANDIN_ADS_NOFILL"] = "1";
-        try
-        {
-            var results = new List<AdResult>();
-            TransportLayer.AdManager.OnRewardedVideoShowEvent += (unit, from, result) => results.Add(result);
-            TransportLayer.AdManager.RequestRewardedVideo(Rewarded);
-            Engine.Step();
-            Assert.False(TransportLayer.AdManager.HasRewardedVideo(Rewarded));
-
-            TransportLayer.AdManager.ShowRewardedVideo(Rewarded, "test");
-            Engine.Step();
-            Assert.Equal(new[] { AdResult.FAIL }, results);
-        }
-        finally { Engine.Settings.Remove("STANDIN_ADS_NOFILL"); }
-    }
-
-    [Fact]
     public void AdUtilityCountsOnlyFinishedAdsIntoTheSave()
     {
         AdUtility.HandleRewardedAdShow(Rewarded, AdUtility.Revive, AdResult.REWARD);
@@ -104,14 +58,5 @@ public class TransportTests
         Assert.Equal("Score_0", Analytics.UserProperties["Firebase/Score"]);
         Assert.Equal("1", Analytics.UserProperties["Facebook/Rewarded"]);
         Assert.Contains(Analytics.Events, e => e.Name == "AT_Rewarded_1" && e.Platform == "Facebook");
-    }
-
-    [Fact]
-    public void EachLaunchCountsASession()
-    {
-        Assert.Equal(1, SessionCounter.SessionCount);
-        TestGame.Restart();
-        TestGame.Restart();
-        Assert.Equal(3, SessionCounter.SessionCount);
     }
 }

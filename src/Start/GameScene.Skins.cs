@@ -42,16 +42,16 @@ public partial class GameScene
         watchAdOkButton = Btn("WatchAdOkButton", skins.skinAdReadyPanel.transform, "WATCH");
         Btn("WatchAdCloseButton", watch.transform, "X", skins, "CloseSkinAdPanel");
 
-        Cards(gm, skins);
+        Cards();
         return skins;
     }
 
-    void Cards(GameManager gm, SkinsPanel panel)
+    void Cards()
     {
         var jazz = Card("jazz", "Jazz", "");
         jazz.isDefaultSkin = true;
         jazz.isLocked = false;
-        var colors = Ui("ChooseColorPanel", jazz.transform, false);
+        var colors = Ui("ChooseColorPanel", jazz.transform);
         var selector = Add<ColorSelector>(colors);
         Label("Header", colors.transform, "Choose Color");
         selector.bodyColor = Picture("BodyColor", colors.transform);
@@ -60,7 +60,9 @@ public partial class GameScene
         Btn("NextColorButton", colors.transform, ">", selector, "GetNextColor");
         jazz.chooseColorPanel = colors;
 
-        Card("medic", "Medic", "Make 100 kills\nto unlock!").killProgressCount = 100;
+        var medic = Card("medic", "Medic", "Make 100 kills\nto unlock!");
+        medic.killProgressCount = 100;
+        TryButton(medic);
         Card("mexican", "Mexican", "Make 75 Kills in a \nsingle game to unlock!").oneGameKillCount = 75;
         Card("monsieur", "Monsieur", "Get 25000 scores in a\nsingle game to unlock!").scoreCount = 25000;
         Card("asian_fighter", "Asian Fighter", "Survive for 200 seconds\nin a game to unlock!").surviveTime = 200;
@@ -70,10 +72,9 @@ public partial class GameScene
         Card("L_man", "L-Man", "Subscribe to unlock!").isYoutubeSkin = true;
         Card("M_boy", "M-Boy", "Follow us to unlock!").isInstagramSkin = true;
         var tomato = AdCard("bomber_tomato", "Bomber Tomato", 3);
-        TryButton(tomato, panel);
+        TryButton(tomato);
         var pirate = Card("pirate", "Pirate", "Buy to unlock!");
         Btn("pirateBuyButton", pirate.lockedPanel.transform, "BUY", pirate, "androidPay", "pirate");
-        TryButton(pirate, panel);
         var deer = AdCard("Xmas_deer", "Xmas Deer", 5);
         deer.isChristmasEventSkin = true;
         deer.eventLockString = "Available on\nChristmas Event!";
@@ -102,7 +103,7 @@ public partial class GameScene
         skin.bodyAnimation = Add<SkeletonGraphic>(Ui("Body", card.transform));
         skin.nameText = Label("Name", card.transform, header);
 
-        var locked = skin.lockedPanel = Ui("LockedPanel", card.transform, false);
+        var locked = skin.lockedPanel = Ui("LockedPanel", card.transform);
         skin.facebookButton = Btn(skinName + "FacebookButton", locked.transform, "Like", skin, "doSkinActionWeb").gameObject;
         skin.twitterButton = Btn(skinName + "TwitterButton", locked.transform, "Follow", skin, "doSkinActionWeb").gameObject;
         skin.youtubeButton = Btn(skinName + "YoutubeButton", locked.transform, "Subscribe", skin, "doSkinActionWeb").gameObject;
@@ -110,7 +111,7 @@ public partial class GameScene
         skin.adWatchButton = Btn(skinName + "AdButton", locked.transform, "WATCH", skin, "doSkinAction").gameObject;
         foreach (Transform button in locked.transform) button.gameObject.SetActive(false);
 
-        skin.progressPanel = Ui("ProgressPanel", card.transform, false);
+        skin.progressPanel = Ui("ProgressPanel", locked.transform);
         skin.questText = Label("Text", skin.progressPanel.transform, quest);
         skin.progressText = Label("Progress", skin.progressPanel.transform, "");
         skin.equipButton = Btn(skinName + "EquipButton", card.transform, "EQUIP", skin, "equipSkin").gameObject;
@@ -129,8 +130,8 @@ public partial class GameScene
         return skin;
     }
 
-    static void TryButton(SkinController skin, SkinsPanel panel)
-        => skin.tryButton = Btn(skin.skinName + "TryButton", skin.transform, "TRY", panel, "OpenTrySkinPanel", skin).gameObject;
+    static void TryButton(SkinController skin)
+        => skin.tryButton = Btn(skin.skinName + "TryButton", skin.transform, "TRY", skin, "GetTrySkinPanel").gameObject;
 
     // A collectable skin: four card pieces found in crates or as a free piece, the last one rarer.
     SkinController Collectable(string skinName, string header, float rarity)

@@ -12,7 +12,6 @@ public static class GameStart
 {
     public static void Build()
     {
-        Engine.SceneLoader = Build;
         Engine.BeginScene();
         new GameObject("GalroMexSDKManager").AddComponent<GalroMexSDKManager>();
         Engine.EndScene();

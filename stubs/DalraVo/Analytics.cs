@@ -1,5 +1,6 @@
-// Stand-in for the analytics platforms behind DalraVo.TransportLayer.AnalyticManager (GameAnalytics, Firebase, Facebook): records each event and user property they receive.
+// Stand-in for the analytics platforms behind DalraVo.TransportLayer.AnalyticManager (GameAnalytics, Firebase, Facebook): records each event and user property they receive and prints it as an `[analytics] ...` line.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace StandIn.Services
 {
@@ -25,11 +26,14 @@ namespace StandIn.Services
         public static void LogEvent(string platform, string name, float? value, Dictionary<string, object> parameters)
         {
             Events.Add(new Event { Platform = platform, Name = name, Value = value, Parameters = parameters });
+            ConsoleHost.Out.WriteLine("[analytics] " + platform + " event " + name + (value != null ? " " + value : "")
+                + (parameters != null ? " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) : ""));
         }
 
         public static void SetUserProperty(string platform, string name, string value)
         {
             UserProperties[platform + "/" + name] = value;
+            ConsoleHost.Out.WriteLine("[analytics] " + platform + " user property " + name + " = " + value);
         }
     }
 }

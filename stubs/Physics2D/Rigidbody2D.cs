@@ -17,12 +17,13 @@ namespace UnityEngine
             set => transform.position = new Vector3(value.x, value.y, transform.position.z);
         }
 
-        // A continuous force (ForceMode2D.Force): it changes the velocity of a dynamic body at the next step.
-        public void AddForce(Vector2 force) => m_Force += force;
-        public void MovePosition(Vector2 position) => m_MoveTarget = position;
+        // A continuous force (ForceMode2D.Force): it changes the velocity of a dynamic body at the next step. A body
+        // whose object is inactive is out of the simulation: a force or move given then is not kept.
+        public void AddForce(Vector2 force) { if (gameObject.activeInHierarchy) m_Force += force; }
+        public void MovePosition(Vector2 position) { if (gameObject.activeInHierarchy) m_MoveTarget = position; }
 
         void OnEnable() => Physics2D.s_Bodies.Add(this);
-        void OnDisable() => Physics2D.s_Bodies.Remove(this);
+        void OnDisable() { Physics2D.s_Bodies.Remove(this); m_Force = Vector2.zero; m_MoveTarget = null; }
 
         internal void Integrate(float dt)
         {

@@ -52,7 +52,7 @@ namespace StandIn.Servers
     ///   POST   /v1/info                 body GDPRRequest with email: request my data -> {"status":1000}
     ///   DELETE /v1/info                 body GDPRRequest with email: delete my data (forgets the device's consents) -> {"status":1000}
     /// Errors: 400 {"status":1400} bad body or parameter, 401 {"status":1401} api key missing or refused,
-    /// 404 {"status":1404} unknown path, 405 {"status":1405} wrong method, 500 {"status":1500}.
+    /// 404 {"status":1404} unknown path, 500 {"status":1500}.
     /// Body status codes: the hundreds digit 0 means success (the game checks status / 100 % 10 == 0).
     /// </summary>
     public sealed class ConsentServer : LoopbackHttpServer
@@ -61,7 +61,6 @@ namespace StandIn.Servers
         public const int StatusBadRequest = 1400;
         public const int StatusUnauthorized = 1401;
         public const int StatusNotFound = 1404;
-        public const int StatusMethodNotAllowed = 1405;
 
         private readonly object gate = new object();
         private string privacyHash, privacyContent, termsHash, termsContent;
@@ -75,7 +74,7 @@ namespace StandIn.Servers
         private readonly List<string> requestLog = new List<string>();
 
         /// <summary>
-        /// Settings: STANDIN_CONSENT_DATA_DIR (folder with terms.txt and privacy.txt; default stubs/Servers/data),
+        /// Settings: STANDIN_CONSENT_DATA_DIR (folder with terms.txt and privacy.txt; default src/Resources/GDPR, the game's own texts),
         /// STANDIN_CONSENT_PRIVACY_VERSION / STANDIN_CONSENT_TERMS_VERSION (default: SHA-256 hex of the text),
         /// STANDIN_CONSENT_GDPR (the user's region requires consent; default true),
         /// STANDIN_CONSENT_API_KEY (the only api key accepted; default: any),
@@ -138,21 +137,10 @@ namespace StandIn.Servers
         {
             lock (gate) requestLog.Add(request.Method + " " + request.Path + (request.RawQuery.Length > 0 ? "?" + request.RawQuery : ""));
 
-            string allow;
             switch (request.Path)
             {
-                case "/v1": allow = "GET"; break;
-                case "/v1/privacy": allow = "GET"; break;
-                case "/v1/terms": allow = "GET"; break;
-                case "/v1/consent": allow = "POST"; break;
-                case "/v1/info": allow = "POST, DELETE"; break;
+                case "/v1": case "/v1/privacy": case "/v1/terms": case "/v1/consent": case "/v1/info": break;
                 default: return Error(404, StatusNotFound, "unknown path " + request.Path);
-            }
-            if (!allow.Split(", ").Contains(request.Method))
-            {
-                var notAllowed = Error(405, StatusMethodNotAllowed, request.Method + " not allowed on " + request.Path);
-                notAllowed.Allow = allow;
-                return notAllowed;
             }
 
             string apiKey = request.Query["api_key"];
@@ -311,13 +299,13 @@ namespace StandIn.Servers
             if (configured != null) candidates.Add(configured);
             foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
             {
-                candidates.Add(Path.Combine(start, "Servers", "data"));
+                candidates.Add(Path.Combine(start, "Resources", "GDPR"));
                 for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {
-                    candidates.Add(Path.Combine(dir.FullName, "stubs", "Servers", "data"));
+                    candidates.Add(Path.Combine(dir.FullName, "src", "Resources", "GDPR"));
                 }
             }
-            if (!string.IsNullOrEmpty(sourceFile)) candidates.Add(Path.Combine(Path.GetDirectoryName(sourceFile) ?? ".", "data"));
+            if (!string.IsNullOrEmpty(sourceFile)) candidates.Add(Path.Combine(Path.GetDirectoryName(sourceFile) ?? ".", "..", "..", "src", "Resources", "GDPR"));
 
             foreach (string candidate in candidates)
             {

@@ -23,8 +23,6 @@ namespace StandIn.Servers
         /// <summary>The whole receipt text or its transaction id (Unity IAP receipt "TransactionID").</summary>
         public string Key { get; set; }
         public ReceiptState State { get; set; }
-        /// <summary>The product the purchase is for; null: not checked.</summary>
-        public string ProductId { get; set; }
     }
 
     /// <summary>A decrypted validation request.</summary>
@@ -61,12 +59,10 @@ namespace StandIn.Servers
     ///   200 {"status":200,"state":0}     receipt verified                       -> VERIFIED
     ///   202 {"status":1004,"state":1}    purchase still pending at the store    -> PENDING
     ///   422 {"status":1003,"state":2}    receipt known as invalid               -> FAILED
-    ///   422 {"status":1002,"state":2}    receipt is for another product         -> FAILED
     ///   404 {"status":1003,"state":2}    receipt / transaction unknown          -> FAILED
     ///   400 {"status":1001}              body not {"data":...}, not Base64, no receipt, not JSON -> PENDING
     ///   403 {"status":1005}              cannot decrypt with the shared key     -> PENDING
-    ///   500 (no JSON)                    SimulateSystemError                    -> PENDING
-    ///   404 / 405 {"status":...}         other paths / methods
+    ///   404 {"status":1003}              other paths
     /// </summary>
     public sealed class ReceiptServer : LoopbackHttpServer
     {
@@ -75,7 +71,6 @@ namespace StandIn.Servers
         // ValidationResponseCode values (the game's DalraVo.TransportLayer.ValidationResponseCode).
         public const int SUCCESS = 200;
         public const int INVALID_TOKEN_ERROR = 1001;
-        public const int PRODUCT_MISMATCH_ERROR = 1002;
         public const int TOKEN_NOT_FOUND_ERROR = 1003;
         public const int TIMEOUT = 1004;
         public const int CONFIG_NOT_FOUND = 1005;
@@ -113,10 +108,10 @@ namespace StandIn.Servers
         }
 
         /// <summary>Registers (or changes) a receipt, by its whole text or its transaction id.</summary>
-        public void RegisterReceipt(string receiptOrTransactionId, ReceiptState state, string productId = null)
+        public void RegisterReceipt(string receiptOrTransactionId, ReceiptState state)
         {
             if (string.IsNullOrEmpty(receiptOrTransactionId)) throw new ArgumentException("empty receipt", nameof(receiptOrTransactionId));
-            lock (gate) receipts[receiptOrTransactionId] = new KnownReceipt { Key = receiptOrTransactionId, State = state, ProductId = productId };
+            lock (gate) receipts[receiptOrTransactionId] = new KnownReceipt { Key = receiptOrTransactionId, State = state };
         }
 
         /// <summary>Every request that decrypted, oldest first.</summary>
@@ -127,12 +122,6 @@ namespace StandIn.Servers
         protected override ServerResponse Handle(ServerRequest request)
         {
             if (request.Path != Route) return Answer(404, new JsonObject { ["status"] = TOKEN_NOT_FOUND_ERROR, ["message"] = "unknown path " + request.Path });
-            if (request.Method != "POST")
-            {
-                var notAllowed = Answer(405, new JsonObject { ["status"] = INVALID_TOKEN_ERROR, ["message"] = request.Method + " not allowed" });
-                notAllowed.Allow = "POST";
-                return notAllowed;
-            }
 
             byte[] key;
             lock (gate)
@@ -218,13 +207,6 @@ namespace StandIn.Servers
             if (known == null)
                 return Answer(404, new JsonObject { ["status"] = TOKEN_NOT_FOUND_ERROR, ["state"] = (int)ReceiptState.Invalid, ["message"] = "receipt not found" });
 
-            if (known.ProductId != null)
-            {
-                string productId = ProductIdOf(receipt);
-                if (productId != null && productId != known.ProductId)
-                    return Answer(422, new JsonObject { ["status"] = PRODUCT_MISMATCH_ERROR, ["state"] = (int)ReceiptState.Invalid, ["message"] = "receipt is for " + productId });
-            }
-
             switch (known.State)
             {
                 case ReceiptState.Verified:
@@ -281,45 +263,6 @@ namespace StandIn.Servers
                     return property.Value.GetString();
             }
             return null;
-        }
-
-        /// <summary>The "productId" found in the receipt (also inside JSON carried as strings, as in a Google Play payload).</summary>
-        private static string ProductIdOf(string receipt)
-        {
-            JsonElement? root = TryParse(receipt);
-            return root == null ? null : FindProductId(root.Value, 0);
-        }
-
-        private static string FindProductId(JsonElement element, int depth)
-        {
-            if (depth > 6) return null;
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    foreach (var property in element.EnumerateObject())
-                    {
-                        if ((property.Name == "productId" || property.Name == "product_id") && property.Value.ValueKind == JsonValueKind.String)
-                            return property.Value.GetString();
-                    }
-                    foreach (var property in element.EnumerateObject())
-                    {
-                        string found = FindProductId(property.Value, depth + 1);
-                        if (found != null) return found;
-                    }
-                    return null;
-                case JsonValueKind.Array:
-                    foreach (var item in element.EnumerateArray())
-                    {
-                        string found = FindProductId(item, depth + 1);
-                        if (found != null) return found;
-                    }
-                    return null;
-                case JsonValueKind.String:
-                    JsonElement? inner = TryParse(element.GetString());
-                    return inner == null ? null : FindProductId(inner.Value, depth + 1);
-                default:
-                    return null;
-            }
         }
 
         private static JsonElement? TryParse(string text)

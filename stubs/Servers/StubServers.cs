@@ -56,7 +56,6 @@ namespace StandIn.Servers
         public int StatusCode;
         public string Body;
         public string ContentType = "application/json; charset=utf-8";
-        public string Allow;
 
         public static ServerResponse Json(int statusCode, JsonNode body)
         {
@@ -189,7 +188,6 @@ namespace StandIn.Servers
             {
                 var resp = context.Response;
                 resp.StatusCode = response.StatusCode;
-                if (response.Allow != null) resp.AddHeader("Allow", response.Allow);
                 byte[] bytes = response.Body == null ? Array.Empty<byte>() : Encoding.UTF8.GetBytes(response.Body);
                 if (response.Body != null) resp.ContentType = response.ContentType;
                 resp.ContentLength64 = bytes.Length;
@@ -258,12 +256,11 @@ namespace StandIn.Servers
         }
     }
 
-    /// <summary>`dotnet run --project stubs`: runs both server stand-ins until killed (or until stdin closes with --until-stdin-closes).</summary>
+    /// <summary>`dotnet run --project stubs`: runs both server stand-ins until killed.</summary>
     public static class ServersProgram
     {
         public static int Main(string[] args)
         {
-            bool untilStdinCloses = Array.IndexOf(args ?? Array.Empty<string>(), "--until-stdin-closes") >= 0;
             try
             {
                 StubServers.StartAll();
@@ -281,18 +278,7 @@ namespace StandIn.Servers
             var stop = new ManualResetEventSlim(false);
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
             using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, ctx => { ctx.Cancel = true; stop.Set(); }))
-            {
-                if (untilStdinCloses)
-                {
-                    var reader = new Thread(() =>
-                    {
-                        try { while (Console.In.ReadLine() != null) { } } catch (IOException) { }
-                        stop.Set();
-                    }) { IsBackground = true };
-                    reader.Start();
-                }
                 stop.Wait();
-            }
 
             StubServers.StopAll();
             return 0;

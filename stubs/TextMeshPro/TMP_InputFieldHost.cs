@@ -1,4 +1,5 @@
-// Stand-in for typing into a TextMesh Pro input field on the phone: the host's `type NAME TEXT...` also reaches a TMP_InputField, and `screen` lists it.
+// Stand-in for typing into a TextMesh Pro input field on the phone: the host's `type NAME TEXT...` also reaches a TMP_InputField (its text only;
+// nothing listens for its end of edit). `screen` lists it through TMP_ScreenText.
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -23,7 +24,6 @@ namespace TMPro
                 field.text = string.Join(" ", a.Skip(1));
                 Engine.Step();
             };
-            ScreenText.Describers.Add(c => c is TMP_InputField f ? "[input \"" + f.text + "\"]" : null);
         }
 #pragma warning restore CA2255
     }

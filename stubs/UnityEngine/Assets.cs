@@ -53,18 +53,14 @@ namespace UnityEngine
 
     public partial class Texture2D : Texture
     {
-        Color32[] m_Pixels;
         public TextureFormat format { get; private set; }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
             m_Width = Math.Max(1, width); m_Height = Math.Max(1, height); format = textureFormat;
-            m_Pixels = new Color32[m_Width * m_Height];
-            for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = new Color32(205, 205, 205, 255);
         }
-        public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.Fill(new Color32(0, 0, 0, 255)); return t; } }
-        void Fill(Color32 c) { for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = c; }
+        public static Texture2D blackTexture => new Texture2D(4, 4);
     }
 
     public sealed partial class Sprite : Object

@@ -16,7 +16,6 @@ namespace UnityEngine
     }
 
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract partial class CustomYieldInstruction : IEnumerator
     {
@@ -24,24 +23,6 @@ namespace UnityEngine
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-
-    public partial class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double m_WaitUntil = -1;
-        public float waitTime { get; set; }
-        // Used only when game code polls it by hand; the scheduler keeps its own wake time per coroutine.
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0) m_WaitUntil = Time.s_UnscaledTime + waitTime;
-                bool wait = Time.s_UnscaledTime < m_WaitUntil;
-                if (!wait) m_WaitUntil = -1;
-                return wait;
-            }
-        }
-        public override void Reset() { m_WaitUntil = -1; }
     }
 
     public sealed partial class WaitUntil : CustomYieldInstruction
@@ -60,7 +41,7 @@ namespace UnityEngine
 
     public sealed partial class Coroutine : YieldInstruction
     {
-        internal enum Wait { None, NextFrame, Seconds, Realtime, EndOfFrame, Fixed, Custom, OtherCoroutine, Async }
+        internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Custom, OtherCoroutine, Async }
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Root;
         internal string m_MethodName;
@@ -159,12 +140,8 @@ namespace StandIn
                         co.m_Wait = Coroutine.Wait.NextFrame; return;
                     case WaitForSeconds w:
                         co.m_Wait = Coroutine.Wait.Seconds; co.m_WakeTime = Time.s_Time + w.m_Seconds; return;
-                    case WaitForSecondsRealtime r:
-                        co.m_Wait = Coroutine.Wait.Realtime; co.m_WakeTime = Time.s_UnscaledTime + r.waitTime; return;
                     case WaitForEndOfFrame _:
                         co.m_Wait = Coroutine.Wait.EndOfFrame; return;
-                    case WaitForFixedUpdate _:
-                        co.m_Wait = Coroutine.Wait.Fixed; return;
                     case CustomYieldInstruction c:
                         bool keep;
                         try { keep = c.keepWaiting; }
@@ -191,7 +168,6 @@ namespace StandIn
             {
                 case Coroutine.Wait.NextFrame: return Time.s_FrameCount > co.m_YieldFrame;
                 case Coroutine.Wait.Seconds: return Time.s_Time >= co.m_WakeTime - 1e-9 && Time.s_FrameCount > co.m_YieldFrame;
-                case Coroutine.Wait.Realtime: return Time.s_UnscaledTime >= co.m_WakeTime - 1e-9 && Time.s_FrameCount > co.m_YieldFrame;
                 case Coroutine.Wait.Custom:
                     try { return !co.m_Custom.keepWaiting; }
                     catch (Exception e) { Debug.LogException(e, co.m_Owner); Finish(co); return false; }
@@ -214,13 +190,12 @@ namespace StandIn
             foreach (var co in s_All.ToArray())
             {
                 if (co.m_Done) continue;
-                if (useReady) { if (co.m_Wait == Coroutine.Wait.EndOfFrame || co.m_Wait == Coroutine.Wait.Fixed || co.m_Wait == Coroutine.Wait.None) continue; if (!Ready(co)) continue; }
+                if (useReady) { if (co.m_Wait == Coroutine.Wait.EndOfFrame || co.m_Wait == Coroutine.Wait.None) continue; if (!Ready(co)) continue; }
                 else if (co.m_Wait != kind) continue;
                 Resume(co);
             }
         }
 
-        internal static void RunFixed() => RunKind(Coroutine.Wait.Fixed, false);
         internal static void RunEndOfFrame() => RunKind(Coroutine.Wait.EndOfFrame, false);
         internal static void RunUpdate()
         {

@@ -42,7 +42,6 @@ namespace StandIn
         public static readonly List<string> Logs = new List<string>();
         public static int MaxLogs = 2000;
         public static readonly List<string> OpenedUrls = new List<string>();
-        public static Action SceneLoader;
 
         // ---- hooks ----
         public static event Action FixedStep;
@@ -281,7 +280,6 @@ namespace StandIn
                         {
                             Pass("FixedUpdate");
                             Fire(FixedStep);
-                            Scheduler.RunFixed();
                         }
                         finally { Time.s_InFixed = false; }
                     }

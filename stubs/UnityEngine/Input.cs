@@ -27,10 +27,6 @@ namespace UnityEngine
         JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333
     }
 
-    public partial struct Touch
-    {
-    }
-
     public partial class Input
     {
         public static bool GetKey(KeyCode key) => StandIn.InputState.IsHeld(key);
@@ -43,7 +39,7 @@ namespace UnityEngine
 
 namespace StandIn
 {
-    // What the host feeds into Input: held keys, one-frame presses, mouse, axes and touches.
+    // What the host feeds into Input: held keys, one-frame presses, mouse and axes.
     public static partial class InputState
     {
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
@@ -52,13 +48,11 @@ namespace StandIn
         static readonly HashSet<KeyCode> s_ReleaseAfterFrame = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>(StringComparer.OrdinalIgnoreCase);
         public static Vector3 MousePosition;
-        public static string InputString = "";
-        public static readonly List<Touch> Touches = new List<Touch>();
 
         public static void Reset()
         {
             s_Held.Clear(); s_PendingDown.Clear(); s_PendingUp.Clear(); s_Down.Clear(); s_Up.Clear(); s_ReleaseAfterFrame.Clear();
-            s_Axes.Clear(); MousePosition = Vector3.zero; InputString = ""; Touches.Clear();
+            s_Axes.Clear(); MousePosition = Vector3.zero;
         }
 
         // A press that lasts one frame: down in the next frame, released (up) in the frame after.
@@ -86,7 +80,6 @@ namespace StandIn
                 foreach (var k in s_ReleaseAfterFrame) Release(k);
                 s_ReleaseAfterFrame.Clear();
             }
-            InputString = "";
         }
 
         public static bool TryKey(string name, out KeyCode key)

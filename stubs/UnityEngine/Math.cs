@@ -91,21 +91,6 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
-    public partial struct Vector2Int : IEquatable<Vector2Int>
-    {
-        public int x, y;
-        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
-        public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
-        public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
-        public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
-        public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
-        public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
-        public override bool Equals(object o) => o is Vector2Int v && Equals(v);
-        public bool Equals(Vector2Int o) => this == o;
-        public override int GetHashCode() => x ^ (y << 2);
-        public override string ToString() => $"({x}, {y})";
-    }
-
     public partial struct Vector3 : IEquatable<Vector3>
     {
         public float x, y, z;
@@ -151,18 +136,6 @@ namespace UnityEngine
         public bool Equals(Vector3 other) => x == other.x && y == other.y && z == other.z;
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-    }
-
-    public partial struct Vector3Int : IEquatable<Vector3Int>
-    {
-        public int x, y, z;
-        public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
-        public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
-        public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
-        public override bool Equals(object o) => o is Vector3Int v && Equals(v);
-        public bool Equals(Vector3Int o) => this == o;
-        public override int GetHashCode() => x ^ (y << 2) ^ (z >> 2);
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public partial struct Vector4 : IEquatable<Vector4>
@@ -433,19 +406,6 @@ namespace UnityEngine
         public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
         public override int GetHashCode() => ((Vector4)this).GetHashCode();
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-    }
-
-    public partial struct Color32 : IEquatable<Color32>
-    {
-        public byte r, g, b, a;
-        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-        public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        public override bool Equals(object o) => o is Color32 c && Equals(c);
-        public bool Equals(Color32 o) => r == o.r && g == o.g && b == o.b && a == o.a;
-        public override int GetHashCode() => (r << 24) | (g << 16) | (b << 8) | a;
-        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
 
     public partial struct Rect : IEquatable<Rect>

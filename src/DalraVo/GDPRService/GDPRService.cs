@@ -603,6 +603,10 @@ namespace DalraVo.GDPRService
 
         private void OpenSettings()
         {
+            OnUpdateDone -= OpenSettings;
+            // Hide with auto hide on drops the listeners an earlier opening added.
+            settingsDialog.SetAutoHide(true);
+            settingsDialog.Hide();
             OnAnalyticsEvent?.Invoke(Event_DialogSettings);
             settingsDialog.SetTitle("DalraVo");
             settingsDialog.SetContent(0, GetPrivacyContent());

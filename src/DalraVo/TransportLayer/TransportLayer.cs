@@ -19,9 +19,13 @@ namespace DalraVo.TransportLayer
             SessionCounter.CountSession();
         }
 
-        // Asks the player to allow push notifications.
+        bool isNotificationManagerInitialized;
+
+        // Starts the notification manager once a launch: it asks the player to allow push notifications.
         public void InitializeNotificationManager()
         {
+            if (isNotificationManagerInitialized) return;
+            isNotificationManagerInitialized = true;
             PushNotifications.PromptForPermission();
         }
 
