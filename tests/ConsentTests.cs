@@ -6,6 +6,7 @@ using StandIn;
 using StandIn.Servers;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The consent (GDPR) service as the start joins it, against the consent server stand-in on a free port, answered
@@ -30,9 +31,6 @@ public class ConsentTests : IDisposable
     }
 
     static GDPRService Service => GDPRService.GetInstance();
-
-    static void Do(string command) => TestGame.Do(command);
-    static string Screen() => TestGame.Screen();
 
     static bool Shown(string title) => Screen().Contains("Title: \"" + title + "\"");
 
