@@ -1,4 +1,4 @@
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using StandIn.Services;
@@ -257,12 +257,9 @@ public class GameTests
         Assert.Equal((300, 0, 300, 5, 3), (State.lastScore, State.lastKill, State.bestScore, State.bestKill, State.lastSurviveTime));
         Assert.Contains("BestScoreValue: \"300\"", Screen());
         Assert.Equal(interstitials + 1, AdNetwork.Log.Count(l => l == "show interstitial"));
-        var events = Analytics.Events.Select(e => e.Name).ToList();
-        Assert.Contains("UI_Popup_Revive", events);
-        Assert.Contains("UI_Button_RevivePopup_No", events);
-        Assert.Contains("GD_Player_Best_Score", events);
+        var events = Analytics.Events.Select(e => e.Name).ToHashSet();
+        Assert.Superset(new HashSet<string> { "UI_Popup_Revive", "UI_Button_RevivePopup_No", "GD_Player_Best_Score", "GD_Player_GameResult_Score" }, events);
         Assert.DoesNotContain("GD_Player_Best_Kills", events);
-        Assert.Contains("GD_Player_GameResult_Score", events);
     }
 
     [Fact]
