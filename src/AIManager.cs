@@ -48,7 +48,7 @@ public class AIManager : MonoBehaviour
     /// <summary>
     /// With isHuman, the entry whose humanName equals myName is excluded. The search is seeded from
     /// whichever of the first two entries is not the caller, so the list needs at least two
-    /// entries. Inactive objects are skipped during the scan.
+    /// entries. An inactive seed counts as infinitely far, and inactive objects are skipped during the scan.
     /// </summary>
     public Human RequestClosestHuman(Vector3 myPosition, string myName, bool isHuman)
     {
@@ -57,12 +57,12 @@ public class AIManager : MonoBehaviour
             if (myName == humans[0].humanName)
             {
                 nearestHuman = humans[1];
-                nearestDistance = Vector3.Distance(humans[1].transform.position, myPosition);
+                nearestDistance = humans[1].gameObject.activeSelf ? Vector3.Distance(humans[1].transform.position, myPosition) : Mathf.Infinity;
             }
             else
             {
                 nearestHuman = humans[0];
-                nearestDistance = Vector3.Distance(humans[0].transform.position, myPosition);
+                nearestDistance = humans[0].gameObject.activeSelf ? Vector3.Distance(humans[0].transform.position, myPosition) : Mathf.Infinity;
             }
             
             //Distance of the Human to each of the others
@@ -85,7 +85,7 @@ public class AIManager : MonoBehaviour
             // Without isHuman there is no name filter, so any active entry can win, including one
             // standing at myPosition.
             nearestHuman = humans[0];
-            nearestDistance = Vector3.Distance(humans[0].transform.position, myPosition);
+            nearestDistance = humans[0].gameObject.activeSelf ? Vector3.Distance(humans[0].transform.position, myPosition) : Mathf.Infinity;
 
             //Distance of the Human to each of the others
             for (int i = 1; i < humans.Count; i++)

@@ -751,7 +751,7 @@ public class Brain : MonoBehaviour
                     randomValue -= 400;
                 }
 
-                if (ownerHuman.playerTargeter &&
+                if (ownerHuman.playerTargeter && ownerHuman.nearestHuman != null &&
                     (Vector2.Distance(ownerHuman.nearestHuman.transform.position, transform.position) >
                     Random.Range(GameManager.Instance.minTargetingDistance, GameManager.Instance.maxTargetingDistance)))
                 {
@@ -885,10 +885,10 @@ public class Brain : MonoBehaviour
 
                 isCollisionProcessed = true;
             }
-
-            // Cleared after the tag reaction so that the next collision is judged afresh.
-            isCollisionProcessed = false;
         }
+
+        // Cleared after the tag reaction, or after the tutorial's dash, so that the next collision is judged afresh.
+        isCollisionProcessed = false;
     }
 
     /// <summary>

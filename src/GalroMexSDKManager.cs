@@ -47,8 +47,8 @@ public class GalroMexSDKManager : MonoBehaviour
 
     private void Awake()
     {
-        // A later copy in a new scene skips initialisation and leaves instance pointing to the
-        // first copy.
+        // A later copy in a new scene skips initialisation, leaves instance pointing to the first
+        // copy and is destroyed.
         if (instance == null)
         {
             instance = this;
@@ -57,6 +57,10 @@ public class GalroMexSDKManager : MonoBehaviour
             DontDestroyOnLoad(this);
             Debug.Log("已经挂载GalroMexSDKManager脚本");
             InitGalroMexSDKManager();
+        }
+        else
+        {
+            Destroy(this);
         }
     }
 
@@ -250,6 +254,8 @@ public class GalroMexSDKManager : MonoBehaviour
             // Closing counts as success for the first pair whether or not OnAdRewarded fired
             // before it.
             RewardVideoCallback(true);
+            // A second-pair request still open at close had no reward: it is answered as failed.
+            RewardVideoCallback2(false);
             Debug.Log("NORRATRO---关闭广告节点 isAdClose:" + isAdClose.ToString());
         };
         rewardVideo.OnAdRewarded += (sender, args) =>
@@ -312,7 +318,7 @@ public class GalroMexSDKManager : MonoBehaviour
             GarletraUtils.Log("加载节点广告失败:" + nodeIndex + " error:" + args.Message);
             PostEvent("插播广告", "拉取失败");
             TrackEvent("Banner", "load_fail");
-            Invoke("RequestBanner", 60);
+            Invoke("RequestIconAd", 60);
             isLoadIconAD = false;
         };
         iconAd.OnAdOpening += (sender, args) =>
@@ -326,7 +332,7 @@ public class GalroMexSDKManager : MonoBehaviour
         iconAd.OnAdClosed += (sender, args) =>
         {
             GarletraUtils.Log("关闭节点广告:" + nodeIndex);
-            Invoke("RequestBanner", 60);
+            Invoke("RequestIconAd", 60);
             // Clearing the flag on close restarts the 60-second icon countdown in FixedUpdate.
             isLoadIconAD = false;
         };

@@ -1208,7 +1208,7 @@ public class GameManager : MonoBehaviour
 
         screenshotTaken = false;
 
-        if (OnGameStart != null)
+        if (OnGameStart != null && PlayerPrefs.GetInt("TutorialSeen") != 0)
             OnGameStart();
     }
 

@@ -635,7 +635,7 @@ public class GamePanel : Panel
         if (isKilledKing)
         {
             killTextObject.SetActive(false);
-            kingslayerTextObject.SetActive(false);
+            kingslayerTextObject.SetActive(true);
             kingslayerRectTransform.DOAnchorPosY(downIndicatorAnchoredPos.y, 1);
         }
         else

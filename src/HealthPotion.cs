@@ -209,8 +209,8 @@ public class HealthPotion : MonoBehaviour
                             takeDamageParticleShape.radius = takeDamageShapeRadius;
                         }
 
-                        // Counts bites by any Human other than the player.
-                        if(collidedHuman != GameManager.Instance.player)
+                        // Counts the player's bites.
+                        if(collidedHuman == GameManager.Instance.player)
                             GameManager.Instance.playerCookieBiteCount++;
 
                         // Splitting and the pieces' levels depend on the pre-bite level, not on

@@ -200,7 +200,7 @@ public class Human : MonoBehaviour
                 if (GameManager.Instance.player.gameObject.activeSelf)
                 {
                     while (Mathf.Abs(GameManager.Instance.player.transform.position.x - newPosition.x) < 15 && Mathf.Abs(GameManager.Instance.player.transform.position.y - newPosition.y) < 15 ||
-                        Physics2D.OverlapCircle(newPosition, 2f, GameManager.Instance.crateLayer) != null)
+                        Physics2D.OverlapCircle(newPosition, 2f, GameManager.Instance.crateLayer) != null || Physics2D.OverlapCircle(newPosition, 2f, GameManager.Instance.poolLayer) != null)
                     {
                         newPosition.x = UnityEngine.Random.Range(GameManager.Instance.min_x_position + 10f, GameManager.Instance.max_x_position - 10f);
                         newPosition.y = UnityEngine.Random.Range(GameManager.Instance.min_y_position + 10f, GameManager.Instance.max_y_position - 10f);
@@ -1631,6 +1631,7 @@ public class Human : MonoBehaviour
     {
         tempGainedScore = (int)(scoreFactor * GameManager.Instance.unitGainedScore);
         score += tempGainedScore;
+        bool willLevelUp = WillLevelUp();
 
         UpdateLevelValues();
 
@@ -1668,7 +1669,7 @@ public class Human : MonoBehaviour
             {
                 UIManager.Instance.gamePanel.CrateBonusScoreAnim(tempGainedScore);
             }
-            else if (!WillLevelUp())
+            else if (!willLevelUp)
             {
                 bool isCombo;
                 if (attackCount > 0)

@@ -195,6 +195,11 @@ public class SkinController : MonoBehaviour
         StartCoroutine(InitializeSkin());
     }
 
+    private void OnDestroy()
+    {
+        GameManager.OnMobileNetworkChanged -= CheckInternet;
+    }
+
     public void SetUIForEvents()
     {
         if (isChristmasEventSkin && GameManager.Instance.activeGameEvent != GameManager.GameEvent.Christmas)

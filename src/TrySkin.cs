@@ -69,7 +69,7 @@ public class TrySkin : MonoBehaviour
 
         spinTween = wheel.DOLocalRotate(new Vector3(0, 0, 360), spinFirstTime, RotateMode.LocalAxisAdd).SetEase(Ease.InCubic).SetDelay(1).OnComplete(() =>
         {
-            wheel.DOLocalRotate(new Vector3(0, 0, 360), spinLoopTime, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(5).OnComplete(() =>
+            spinTween = wheel.DOLocalRotate(new Vector3(0, 0, 360), spinLoopTime, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(5).OnComplete(() =>
             {
                 if(TransportLayer.AdManager.HasRewardedVideo(TransportLayer.MoPubAdManagerConfig.RewardedAdUnits[0].id))
                 {

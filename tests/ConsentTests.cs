@@ -84,8 +84,10 @@ public class ConsentTests : IDisposable
     [Fact]
     public void DataRequestsByEmailReachTheServerOnceAndAnEmptyEmailShowsTheError()
     {
-        // Settings opened a second time: one tap still sends one request.
+        // Settings opened a second time: one tap still sends one request. Only the delete request is told as one.
         AcceptTermsAndConsent();
+        int deleteEvents = 0;
+        GDPRService.OnDeleteRequest += () => deleteEvents++;
         OpenSettings();
         Do("tap SettingsCloseButton");
         OpenSettings();
@@ -105,6 +107,7 @@ public class ConsentTests : IDisposable
         Assert.Equal("player@example.com", server.InfoRequests.Single().Email);
         Assert.Equal("player@example.com", server.DeleteRequests.Single().Email);
         Assert.False(Shown("Something Went Wrong"));
+        Assert.Equal(1, deleteEvents);
     }
 
     [Fact]

@@ -13,9 +13,9 @@ using static TestGame;
 public class GameTests
 {
     // A fighter that stands still right in front of the player, who faces down when a match starts.
-    static Human Victim()
+    static Human Victim(int index = 0)
     {
-        var fighter = Gm.humans[0];
+        var fighter = Gm.humans[index];
         fighter.GetComponent<Brain>().enabled = false;
         fighter.rgbd.velocity = Vector2.zero;
         fighter.transform.position = Player.transform.position + Vector3.up * -1 * 1.2f;
@@ -80,6 +80,15 @@ public class GameTests
         Assert.True(Top(Panel.Type.Game));
         Assert.True(Player.gameObject.activeSelf);
 
+        // The fighter sent to the player dashes at what it bumps on the way, and after that still reacts to a crate.
+        var fighter = Gm.humans.Single(h => h.isSetForTutorial);
+        var brain = fighter.GetComponent<Brain>();
+        Engine.Step();
+        Gm.crates[0].transform.position = fighter.transform.position + (Vector3)(brain.NewDirection * 0.5f);
+        Assert.True(Engine.RunUntil(() => brain.state != Brain.AIState.Tutorial && !fighter.isAttacking, 10));
+        Gm.crates[1].transform.position = fighter.transform.position + (Vector3)(brain.NewDirection * 0.5f);
+        Assert.True(Engine.RunUntil(() => fighter.isAttacking, 0.2f));
+
         Menu();
         tutorial = Ui.tutorialPanel;
         Do("tap HelpButton");
@@ -139,6 +148,15 @@ public class GameTests
         Engine.Run(1.5f);
         Do("tap DashButton");
         Assert.Equal("体力不足！", Player.indicatorText.text);
+
+        // The leader's kill shows the kingslayer text.
+        var king = Victim(2);
+        king.score = 100000;
+        Assert.True(Engine.RunUntil(() => king.firstRankCursor.activeSelf, 3));
+        Victim(2).SetHealth(10);
+        Bite();
+        Assert.True(king.isDead);
+        Assert.True(Ui.gamePanel.kingslayerText.gameObject.activeSelf);
     }
 
     [Fact]
@@ -167,6 +185,7 @@ public class GameTests
         Bite();
         Assert.Equal(50, Player.health);
         Assert.Equal(12, Gm.playerScore);
+        Assert.Equal(1, Gm.playerCookieBiteCount);
         Assert.False(potion.gameObject.activeSelf);
         Assert.False(arrow.gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("FirstCookieBitten"));
@@ -327,7 +346,7 @@ public class GameTests
         Assert.Equal(2, Shows() - shows);
         Assert.Equal(60f, iconTime.GetValue(GalroMexSDKManager.instance));
 
-        // With no fill the icon ad is not loaded: it is shown again when its 60 s run out, and waits 60 s more.
+        // With no fill the icon ad is not loaded: it is requested and shown again when its 60 s run out, and waits 60 s more.
         Engine.Settings["STANDIN_CHANNEL_ADS_NOFILL"] = "1";
         try
         {
@@ -335,9 +354,11 @@ public class GameTests
             Engine.Run(59.5f);
             Assert.InRange((float)iconTime.GetValue(GalroMexSDKManager.instance), 0f, 1f);
             shows = Shows();
+            Assert.Single(Java.Calls, c => c == "ChannelAdsClient.CreateChannelAds(5)");
             Engine.Run(1);
             Assert.InRange((float)iconTime.GetValue(GalroMexSDKManager.instance), 59f, 60f);
             Assert.True(Shows() > shows);
+            Assert.Equal(2, Java.Calls.Count(c => c == "ChannelAdsClient.CreateChannelAds(5)"));
         }
         finally { Engine.Settings.Remove("STANDIN_CHANNEL_ADS_NOFILL"); }
     }

@@ -106,6 +106,23 @@ public class MenuTests
             Assert.True(Skin("medic").isLocked);
         }
         finally { Engine.Settings.Remove("STANDIN_CHANNEL_ADS_NOFILL"); }
+
+        // A video closed before its reward fails the try, and a later revive video unlocks no skin.
+        Engine.Settings["STANDIN_CHANNEL_REWARDED_NODES"] = "0";
+        try
+        {
+            Skins();
+            Do("tap medicTryButton");
+            Engine.Run(0.5f);
+            Assert.Contains("tip: 广告播放失败，请稍后重试！", Java.Printed);
+        }
+        finally { Engine.Settings.Remove("STANDIN_CHANNEL_REWARDED_NODES"); }
+        Do("tap SkinsExitButton");
+        Do("tap PlayButton");
+        Die();
+        Do("tap ReviveButton");
+        Engine.Run(0.5f);
+        Assert.True(Skin("medic").isLocked);
     }
 
     [Fact]

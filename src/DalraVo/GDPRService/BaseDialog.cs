@@ -40,7 +40,10 @@ namespace DalraVo.GDPRService
         private void Awake()
         {
             panel = gameObject.GetComponent<RectTransform>();
-            negativeButton.gameObject.SetActive(false);
+            if(negativeButton != null)
+            {
+                negativeButton.gameObject.SetActive(false);
+            }
             panel.gameObject.SetActive(false);
             if(positiveButton != null && autoHide)
             {
@@ -209,7 +212,10 @@ namespace DalraVo.GDPRService
 
         public void Hide()
         {
-            negativeButton.gameObject.SetActive(false);
+            if(negativeButton != null)
+            {
+                negativeButton.gameObject.SetActive(false);
+            }
             panel.gameObject.SetActive(false);
             isShown = false;
             if(positiveButton != null && autoHide)

@@ -623,7 +623,7 @@ namespace DalraVo.GDPRService
             settingsDialog.SetCancelable(false);
             settingsDialog.SetAutoHide(false);
             settingsDialog.ActivateNegativeButton(true);
-            if (advertisingId.Equals("NA") || !IsCompliant())
+            if ("NA".Equals(advertisingId) || !IsCompliant())
             {
                 settingsDialog.ActivateNeutralButton(false);
             }
@@ -644,7 +644,6 @@ namespace DalraVo.GDPRService
             dataRequestDialog.ActivateNegativeButton(true);
             dataRequestDialog.AddOnPositiveListener(delegate {
                 StartCoroutine(SendInfoRequest(dataRequestDialog.GetData()));
-                OnDeleteRequest?.Invoke();
             });
             dataRequestDialog.Show();
         }

@@ -128,7 +128,8 @@ namespace EvneTix.ChannelSDK.Common
 
         public void ConstructItem(ProductInfo[] _info)
         {
-            channelClient.Call("ConstructItem", _info);
+            foreach (ProductInfo product in _info)
+                ConstructItem(product);
         }
 
         public ProductInfo GetProductInfo(string _itemID)
