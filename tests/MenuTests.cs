@@ -96,27 +96,22 @@ public class MenuTests
         Assert.False(Skin("bomber_tomato").isLocked);
         Assert.Equal("bomber_tomato", State.equippedSkinName);
 
-        Engine.Settings["STANDIN_CHANNEL_ADS_NOFILL"] = "1";
-        try
+        // A video with no fill, or closed before its reward, fails the try: the failure tip, and the skin stays locked.
+        foreach (var (setting, value) in new[] { ("STANDIN_CHANNEL_ADS_NOFILL", "1"), ("STANDIN_CHANNEL_REWARDED_NODES", "0") })
         {
-            Skins();
-            Do("tap medicTryButton");
-            Engine.Run(0.5f);
-            Assert.Contains("tip: 广告播放失败，请稍后重试！", Java.Printed);
-            Assert.True(Skin("medic").isLocked);
+            Engine.Settings[setting] = value;
+            try
+            {
+                Skins();
+                Do("tap medicTryButton");
+                Engine.Run(0.5f);
+                Assert.Contains("tip: 广告播放失败，请稍后重试！", Java.Printed);
+                Assert.True(Skin("medic").isLocked);
+            }
+            finally { Engine.Settings.Remove(setting); }
         }
-        finally { Engine.Settings.Remove("STANDIN_CHANNEL_ADS_NOFILL"); }
 
-        // A video closed before its reward fails the try, and a later revive video unlocks no skin.
-        Engine.Settings["STANDIN_CHANNEL_REWARDED_NODES"] = "0";
-        try
-        {
-            Skins();
-            Do("tap medicTryButton");
-            Engine.Run(0.5f);
-            Assert.Contains("tip: 广告播放失败，请稍后重试！", Java.Printed);
-        }
-        finally { Engine.Settings.Remove("STANDIN_CHANNEL_REWARDED_NODES"); }
+        // A later revive video unlocks no skin either.
         Do("tap SkinsExitButton");
         Do("tap PlayButton");
         Die();
