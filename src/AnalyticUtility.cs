@@ -109,7 +109,7 @@ public class AnalyticUtility
 
     public static void SendEvent(string eventName, int value)
     {
-        TransportLayer.AnalyticManager.SendEvent(eventName, (float)value);
+        TransportLayer.AnalyticManager.SendEvent(eventName, value);
     }
 
     public static void SendEvent(string eventName, params AnalyticPlatform[] platforms)
@@ -134,7 +134,7 @@ public class AnalyticUtility
         logDictionary["Stats"] = stats;
         logDictionary["SkinName"] = skinName;
 
-        TransportLayer.AnalyticManager.SendEvent(EventLabel.GDPlayerLabel, logDictionary, (float)value);
+        TransportLayer.AnalyticManager.SendEvent(EventLabel.GDPlayerLabel, logDictionary, value);
     }
 
     public static void LogUI_ButtonEvent(string screenType, string buttonName, string skinName = "")

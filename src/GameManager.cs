@@ -1019,8 +1019,7 @@ public class GameManager : MonoBehaviour
             newSpawnedObject = PoolManager.Instance.Spawn("HealthPotion", spawnPosition, Quaternion.identity);
             if (newSpawnedObject != null)
             {
-                HealthPotion tempHealthPotion = newSpawnedObject.GetComponent<HealthPotion>();
-                tempHealthPotion.SetRandomHealLevel();
+                newSpawnedObject.GetComponent<HealthPotion>().SetRandomHealLevel();
             }
         }
     }
@@ -2619,7 +2618,7 @@ public class GameManager : MonoBehaviour
     {
         GameObject FirstCanvas = GameObject.Find("FirstCanvas");
         if(FirstCanvas!=null){
-        GameObject NameInputField = FirstCanvas.transform.FindChild("FirstScene").transform.FindChild("MiddlePart").transform.FindChild("NameInputField").gameObject;
+        GameObject NameInputField = FirstCanvas.transform.FindChild("FirstScene").FindChild("MiddlePart").FindChild("NameInputField").gameObject;
         NameInputField.SetActive(false);
         }
         firstSceneTitle.transform.localPosition = new Vector3(5, 150, 0);

@@ -416,8 +416,6 @@ public class GamePanel : Panel
     {
         isShowingSkinPiecePopup = true;
 
-        int i;
-
         while (skinNotifications.Count > 0)
         {
             if (skinNotifications[0].isGatchaSkin)
@@ -425,7 +423,7 @@ public class GamePanel : Panel
                 totalSkinPieceCount = skinNotifications[0].skinPieceArray.Length;
 
                 foundSkinPieceCount = 0;
-                for (i = 0; i < skinNotifications[0].skinPieceArray.Length; i++)
+                for (int i = 0; i < skinNotifications[0].skinPieceArray.Length; i++)
                 {
                     if (skinNotifications[0].skinPieceArray[i])
                     {
@@ -462,7 +460,7 @@ public class GamePanel : Panel
 
                 skinPieceGridLayout.cellSize = new Vector2(skinNotificationImageRectTransform.sizeDelta.x / 2, skinNotificationImageRectTransform.sizeDelta.y / (totalSkinPieceCount / 2));
 
-                for (i = 0; i < skinNotificationPiecesList.Count; i++)
+                for (int i = 0; i < skinNotificationPiecesList.Count; i++)
                 {
                     if (i < skinNotifications[0].skinPieceArray.Length)
                     {
@@ -489,7 +487,7 @@ public class GamePanel : Panel
             }
             else
             {
-                for (i = 0; i < skinNotificationPiecesList.Count; i++)
+                for (int i = 0; i < skinNotificationPiecesList.Count; i++)
                 {
                     skinNotificationPiecesList[i].enabled = false;
                 }

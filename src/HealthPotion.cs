@@ -265,7 +265,6 @@ public class HealthPotion : MonoBehaviour
     public void DivideIntoPotions(Vector3 divideDirection, int currentHealLevel){
         // Two to four pieces.
         numberOfPotions = Random.Range(2, 5);
-        pieceList = null;
         pieceList = new GameObject[numberOfPotions];
 
         // Integer division: 2 pieces give 63°, 3 give 52°, 4 give 46°.

@@ -1519,7 +1519,7 @@ public class Human : MonoBehaviour
 
     IEnumerator OpenMouthCoroutine()
     {
-        yield return new WaitForSeconds(0.15f / (float)headAnimation.timeScale);
+        yield return new WaitForSeconds(0.15f / headAnimation.timeScale);
 
         if (isAttacking && !isDashAttack)
         {
@@ -1529,7 +1529,7 @@ public class Human : MonoBehaviour
 
     IEnumerator CloseMouthCoroutine()
     {
-        yield return new WaitForSeconds(0.23333335f / (float)headAnimation.timeScale);
+        yield return new WaitForSeconds(0.23333335f / headAnimation.timeScale);
 
         if (isAttacking && !isDashAttack)
         {
@@ -1539,13 +1539,13 @@ public class Human : MonoBehaviour
 
     IEnumerator MeleeCompleteCoroutine()
     {
-        yield return new WaitForSeconds(0.3f / (float)headAnimation.timeScale);
+        yield return new WaitForSeconds(0.3f / headAnimation.timeScale);
         canAttack = true;
     }
 
     IEnumerator DashFinishCoroutine()
     {
-        yield return new WaitForSeconds(0.23354547f / (float)headAnimation.timeScale);
+        yield return new WaitForSeconds(0.23354547f / headAnimation.timeScale);
 
         if (isAttacking && isDashAttack)
         {

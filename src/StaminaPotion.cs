@@ -30,7 +30,7 @@ public class StaminaPotion : MonoBehaviour
     void Update()
     {
         timer += Time.deltaTime;
-        if(timer > (20f) && !sprt.isVisible){
+        if(timer > 20f && !sprt.isVisible){
             timer = 0;
             PoolManager.Instance.Despawn(gameObject);            
         }
