@@ -535,7 +535,7 @@ public class DeadPanel : Panel
         }
 
 		
-		AnalyticUtility.SendEvent ("GD_FreeSkinPiece_New", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+		AnalyticUtility.SendEvent ("GD_FreeSkinPiece_New", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
 		
         SaveManager.Instance.AddGotchaPieceToSkinStatus(tempGatchaSkinsList[gatchaSkinIndex].skinName, foundPieceIndex);
         PrepareSkinNotification(tempGatchaSkinsList[gatchaSkinIndex], foundPieceIndex);

@@ -1192,7 +1192,7 @@ public class GameManager : MonoBehaviour
             {
                 playerController.comboAttackCount = 0;
 
-                AnalyticUtility.SendEvent("UI_Button_MainMenu_Play", default(AnalyticPlatform));
+                AnalyticUtility.SendEvent("UI_Button_MainMenu_Play", AnalyticPlatform.GameAnalytics);
                 AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Play", "");
 
                 if (player.equippedSkin == null || defaultSkinNameList.Contains(player.equippedSkinName))
@@ -1200,7 +1200,7 @@ public class GameManager : MonoBehaviour
                 else
                     equippedSkinHeader = player.equippedSkin.header;
 
-                AnalyticUtility.SendEvent("UI_Button_MainMenu_Play_" + equippedSkinHeader, default(AnalyticPlatform));
+                AnalyticUtility.SendEvent("UI_Button_MainMenu_Play_" + equippedSkinHeader, AnalyticPlatform.GameAnalytics);
                 AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Play", equippedSkinHeader);
             }
         }
@@ -1574,7 +1574,7 @@ public class GameManager : MonoBehaviour
         }
         else if (panelType == Panel.Type.Screenshot)
         {
-            AnalyticUtility.SendEvent("UI_Popup_Screenshot", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Popup_Screenshot", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_PopupEvent("Screenshot", "");
         }
         else if (panelType == Panel.Type.Revive)
@@ -1589,7 +1589,7 @@ public class GameManager : MonoBehaviour
 
             reviveCountdownTween = reviveHeartImage.DOFillAmount(0, 7.5f).SetEase(Ease.Linear).OnComplete(delegate
             {
-                AnalyticUtility.SendEvent("UI_Button_RevivePopup_Expired", default(AnalyticPlatform));
+                AnalyticUtility.SendEvent("UI_Button_RevivePopup_Expired", AnalyticPlatform.GameAnalytics);
                 AnalyticUtility.LogUI_ButtonEvent("RevivePopup", "Expired", "");
 
                 reviveHeartbeatSequence.Kill();
@@ -1620,7 +1620,7 @@ public class GameManager : MonoBehaviour
 
     public void GetTutorialScene(bool isFirstTuto)
     {
-        AnalyticUtility.SendEvent("UI_Button_MainMenu_Tutorial", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_MainMenu_Tutorial", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Tutorial", "");
 
         isFirstTutorial = isFirstTuto;
@@ -1685,9 +1685,9 @@ public class GameManager : MonoBehaviour
         unlockedSkinScreenCamera.SetActive(false);
         StartCoroutine(UIManager.Instance.deadPanel.SetSkinButtonAnimation());
 
-        AnalyticUtility.SendEvent("GD_Player_Progress_Skins_Unlocked_" + unlockedSkin.header, default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("GD_Player_Progress_Skins_Unlocked_" + unlockedSkin.header, AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogGD_PlayerEvent("Progress", "Skins_Unlocked", unlockedSkin.header);
-        AnalyticUtility.SendEvent("UI_Popup_UnlockedSkin_" + unlockedSkin.header, default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Popup_UnlockedSkin_" + unlockedSkin.header, AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_PopupEvent("UnlockedSkin", unlockedSkin.header);
 
         SaveManager.Instance.AddUnlockedSkinCount();
@@ -1740,12 +1740,12 @@ public class GameManager : MonoBehaviour
     {
         if (isFromMainMenu)
         {
-            AnalyticUtility.SendEvent("UI_Button_MainMenu_RateApp", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_MainMenu_RateApp", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("MainMenu", "RateApp", "");
         }
         else
         {
-            AnalyticUtility.SendEvent("UI_Button_RateAppPopup_Yes", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_RateAppPopup_Yes", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("RateAppPopup", "Yes", "");
         }
 
@@ -1771,12 +1771,12 @@ public class GameManager : MonoBehaviour
             if (SaveManager.Instance.IsAllSocialNetworksFollowed())
                 UIManager.Instance.deadPanel.ShowRandomLockedSocialButton();
 
-            AnalyticUtility.SendEvent("UI_Button_MainMenu_Facebook", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_MainMenu_Facebook", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Facebook", "");
         }
         else
         {
-            AnalyticUtility.SendEvent("UI_Button_SkinScreen_Facebook", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_SkinScreen_Facebook", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinScreen", "Facebook", "");
         }
 
@@ -1805,12 +1805,12 @@ public class GameManager : MonoBehaviour
             if (SaveManager.Instance.IsAllSocialNetworksFollowed())
                 UIManager.Instance.deadPanel.ShowRandomLockedSocialButton();
 
-            AnalyticUtility.SendEvent("UI_Button_MainMenu_Twitter", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_MainMenu_Twitter", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Twitter", "");
         }
         else
         {
-            AnalyticUtility.SendEvent("UI_Button_SkinScreen_Twitter", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_SkinScreen_Twitter", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinScreen", "Twitter", "");
         }
 
@@ -1839,12 +1839,12 @@ public class GameManager : MonoBehaviour
             if (SaveManager.Instance.IsAllSocialNetworksFollowed())
                 UIManager.Instance.deadPanel.ShowRandomLockedSocialButton();
 
-            AnalyticUtility.SendEvent("UI_Button_MainMenu_Youtube", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_MainMenu_Youtube", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Youtube", "");
         }
         else
         {
-            AnalyticUtility.SendEvent("UI_Button_SkinScreen_Youtube", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_SkinScreen_Youtube", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinScreen", "Youtube", "");
         }
 
@@ -1872,12 +1872,12 @@ public class GameManager : MonoBehaviour
             if (SaveManager.Instance.IsAllSocialNetworksFollowed())
                 UIManager.Instance.deadPanel.ShowRandomLockedSocialButton();
 
-            AnalyticUtility.SendEvent("UI_Button_MainMenu_Instagram", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_MainMenu_Instagram", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Instagram", "");
         }
         else
         {
-            AnalyticUtility.SendEvent("UI_Button_SkinScreen_Instagram", default(AnalyticPlatform));
+            AnalyticUtility.SendEvent("UI_Button_SkinScreen_Instagram", AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinScreen", "Instagram", "");
         }
 
@@ -1934,7 +1934,7 @@ public class GameManager : MonoBehaviour
 
     public void ShareScreenShotFacebook()
     {
-        AnalyticUtility.SendEvent("UI_Button_ScreenshotPopup_Facebook", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_ScreenshotPopup_Facebook", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("ScreenshotPopup", "Facebook", "");
 
         AppTrackingAnalyticUtility.ShareScreenshotEvent("Facebook");
@@ -1946,7 +1946,7 @@ public class GameManager : MonoBehaviour
 
     public void ShareScreenShotTwitter()
     {
-        AnalyticUtility.SendEvent("UI_Button_ScreenshotPopup_Twitter", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_ScreenshotPopup_Twitter", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("ScreenshotPopup", "Twitter", "");
 
         AppTrackingAnalyticUtility.ShareScreenshotEvent("Twitter");
@@ -1958,7 +1958,7 @@ public class GameManager : MonoBehaviour
 
     public void ShareScreenShotInstagram()
     {
-        AnalyticUtility.SendEvent("UI_Button_ScreenshotPopup_Instagram", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_ScreenshotPopup_Instagram", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("ScreenshotPopup", "Instagram", "");
 
         AppTrackingAnalyticUtility.ShareScreenshotEvent("Instagram");
@@ -1970,7 +1970,7 @@ public class GameManager : MonoBehaviour
 
     public void ShareGame()
     {
-        AnalyticUtility.SendEvent("UI_Button_MainMenu_ShareGameLink", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_MainMenu_ShareGameLink", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("MainMenu", "ShareGameLink", "");
 
         AppTrackingAnalyticUtility.NativeShareEvent();
@@ -1979,7 +1979,7 @@ public class GameManager : MonoBehaviour
 
     public void ShareSkinOnFacebook()
     {
-        AnalyticUtility.SendEvent("UI_Button_UnlockedSkinPopup_Facebook_" + lastUnlockedSkin.header, default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_UnlockedSkinPopup_Facebook_" + lastUnlockedSkin.header, AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("UnlockedSkinPopup", "Facebook", lastUnlockedSkin.header);
 
         AppTrackingAnalyticUtility.ShareSkinEvent("Facebook");
@@ -1991,7 +1991,7 @@ public class GameManager : MonoBehaviour
 
     public void ShareSkinOnTwitter()
     {
-        AnalyticUtility.SendEvent("UI_Button_UnlockedSkinPopup_Twitter_" + lastUnlockedSkin.header, default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_UnlockedSkinPopup_Twitter_" + lastUnlockedSkin.header, AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("UnlockedSkinPopup", "Twitter", lastUnlockedSkin.header);
 
         AppTrackingAnalyticUtility.ShareSkinEvent("Twitter");
@@ -2003,7 +2003,7 @@ public class GameManager : MonoBehaviour
 
     public void ShareSkinOnInstagram()
     {
-        AnalyticUtility.SendEvent("UI_Button_UnlockedSkinPopup_Instagram_" + lastUnlockedSkin.header, default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_UnlockedSkinPopup_Instagram_" + lastUnlockedSkin.header, AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("UnlockedSkinPopup", "Instagram", lastUnlockedSkin.header);
 
         AppTrackingAnalyticUtility.ShareSkinEvent("Instagram");
@@ -2019,7 +2019,7 @@ public class GameManager : MonoBehaviour
         UIManager.Instance.deadPanel.EnableRateButton();
         UIManager.Instance.deadPanel.DisableShareButton();
 
-        AnalyticUtility.SendEvent("UI_Button_RateAppPopup_No", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_RateAppPopup_No", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("RateAppPopup", "No", "");
 
         AnalyticUtility.SetUserProperty("Rate", "No");
@@ -2036,7 +2036,7 @@ public class GameManager : MonoBehaviour
         UIManager.Instance.skinsPanel.ResetSlider();
         UIManager.Instance.ShowPanel(Panel.Type.Skins, false, false);
 
-        AnalyticUtility.SendEvent("UI_Button_MainMenu_Skins", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_MainMenu_Skins", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Skins", "");
     }
 
@@ -2097,7 +2097,7 @@ public class GameManager : MonoBehaviour
 
     private void GetRevivePopup()
     {
-        AnalyticUtility.SendEvent("UI_Popup_Revive", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Popup_Revive", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_PopupEvent("Revive", "");
         reviveScoreText.text = tempPlayerScore.ToString();
         reviveKillText.text = tempPlayerKill.ToString();
@@ -2109,7 +2109,7 @@ public class GameManager : MonoBehaviour
 		IAPHandler.Instance.AllGGTimeChaPin();
 
         KillReviveCountdownTweens();
-        AnalyticUtility.SendEvent("UI_Button_RevivePopup_No", default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("UI_Button_RevivePopup_No", AnalyticPlatform.GameAnalytics);
         AnalyticUtility.LogUI_ButtonEvent("RevivePopup", "No", "");
         StartCoroutine(CloseRevive());
     }
@@ -2157,7 +2157,7 @@ public class GameManager : MonoBehaviour
             case "revive":
                 KillReviveCountdownTweens();
 
-                AnalyticUtility.SendEvent("UI_Button_RevivePopup_Yes", default(AnalyticPlatform));
+                AnalyticUtility.SendEvent("UI_Button_RevivePopup_Yes", AnalyticPlatform.GameAnalytics);
                 AnalyticUtility.LogUI_ButtonEvent("RevivePopup", "Yes", "");
 
                 AppTrackingAnalyticUtility.ReviveEvent();
@@ -2168,7 +2168,7 @@ public class GameManager : MonoBehaviour
             case "openSkin":
                 if (tempAdSkin != null)
                 {
-                    AnalyticUtility.SendEvent("UI_Button_UnlockedSkinWithAdScreen_WatchAd" + tempAdSkin.adWatchCount + "_Yes" + "_" + (PlayerPrefs.GetInt("AdWatchCount" + tempAdSkin.skinName) + 1), default(AnalyticPlatform));
+                    AnalyticUtility.SendEvent("UI_Button_UnlockedSkinWithAdScreen_WatchAd" + tempAdSkin.adWatchCount + "_Yes" + "_" + (PlayerPrefs.GetInt("AdWatchCount" + tempAdSkin.skinName) + 1), AnalyticPlatform.GameAnalytics);
                     AnalyticUtility.LogUI_ButtonEvent("UnlockedSkinWithAdScreen", "WatchAd" + tempAdSkin.adWatchCount, "Yes", PlayerPrefs.GetInt("AdWatchCount" + tempAdSkin.skinName) + 1);
 
                     AppTrackingAnalyticUtility.WatchAdSkinEvent();
@@ -2177,14 +2177,14 @@ public class GameManager : MonoBehaviour
                 TransportLayer.TransportLayer.AdManager.ShowRewardedVideo(TransportLayer.TransportLayer.MoPubAdManagerConfig.RewardedAdUnits[0].id, from);
                 break;
             case "trySkin":
-                AnalyticUtility.SendEvent("AD_TrySkinAd_ShowAd", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                AnalyticUtility.SendEvent("AD_TrySkinAd_ShowAd", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
 
                 AppTrackingAnalyticUtility.TrySkinEvent();
 
                 TransportLayer.TransportLayer.AdManager.ShowRewardedVideo(TransportLayer.TransportLayer.MoPubAdManagerConfig.RewardedAdUnits[0].id, from);
                 break;
             case "freeSkinPiece":
-                AnalyticUtility.SendEvent("AD_FreeSkinPiece_ShowAd", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                AnalyticUtility.SendEvent("AD_FreeSkinPiece_ShowAd", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
 
                 AppTrackingAnalyticUtility.FreeSkinPieceEvent();
 
@@ -2236,17 +2236,17 @@ public class GameManager : MonoBehaviour
             {
                 case "revive":
                     Revive();
-                    AnalyticUtility.SendEvent("BU_Revive_Complete", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                    AnalyticUtility.SendEvent("BU_Revive_Complete", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
                     break;
                 case "openSkin":
                     StartCoroutine(UIManager.Instance.skinsPanel.OnSkinAdWatched());
                     break;
                 case "trySkin":
-                    AnalyticUtility.SendEvent("AD_TrySkin_Showed", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                    AnalyticUtility.SendEvent("AD_TrySkin_Showed", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
                     UIManager.Instance.skinsPanel.TrySkinGameStarter();
                     break;
                 case "freeSkinPiece":
-                    AnalyticUtility.SendEvent("AD_FreeSkinPiece_Showed", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                    AnalyticUtility.SendEvent("AD_FreeSkinPiece_Showed", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
                     UIManager.Instance.deadPanel.GainRandomNewSkinPiece();
                     break;
             }
@@ -2258,18 +2258,18 @@ public class GameManager : MonoBehaviour
                 case "revive":
                     isInterruptedRevive = true;
                     StartCoroutine(CloseRevive(false));
-                    AnalyticUtility.SendEvent("BU_Revive_Incomplete", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                    AnalyticUtility.SendEvent("BU_Revive_Incomplete", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
                     break;
                 case "openSkin":
-                    AnalyticUtility.SendEvent("AD_WatchAd" + tempAdSkin.adWatchCount + "_" + (PlayerPrefs.GetInt("AdWatchCount" + tempAdSkin.skinName) + 1) + "_NotShowed", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                    AnalyticUtility.SendEvent("AD_WatchAd" + tempAdSkin.adWatchCount + "_" + (PlayerPrefs.GetInt("AdWatchCount" + tempAdSkin.skinName) + 1) + "_NotShowed", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
                     UIManager.Instance.skinsPanel.GetSkinAdPanel(tempAdSkin.skinName, tempAdSkin.adWatchCount, tempAdSkin);
                     break;
                 case "trySkin":
-                    AnalyticUtility.SendEvent("AD_TrySkin_Canceled", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                    AnalyticUtility.SendEvent("AD_TrySkin_Canceled", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
                     UIManager.Instance.skinsPanel.CloseTrySkinPanel();
                     break;
                 case "freeSkinPiece":
-                    AnalyticUtility.SendEvent("AD_FreeSkinPiece_Canceled", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+                    AnalyticUtility.SendEvent("AD_FreeSkinPiece_Canceled", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
                     break;
             }
         }

@@ -31,7 +31,7 @@ public class TransportTests
     public void AnalyticsEventsReachTheirPlatformsWithTheirParameters()
     {
         AnalyticUtility.SendEvent("UI_Popup_Test");
-        AnalyticUtility.SendEvent("AD_Test", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, default(AnalyticPlatform));
+        AnalyticUtility.SendEvent("AD_Test", AnalyticPlatform.Facebook, AnalyticPlatform.Firebase, AnalyticPlatform.GameAnalytics);
         AnalyticUtility.SendEvent("GD_Test", new AnalyticPlatform[1]);
         AnalyticUtility.LogUI_ButtonEvent("RevivePopup", "Yes", "Ninja");
         AnalyticUtility.LogGD_PlayerEvent("Best", "Kills", "", 12);
