@@ -26,7 +26,7 @@ public class AIManager : MonoBehaviour
     Human nearestHuman;
     Vector3 nearestPotion;
     List<Transform> actives;
-    float nearestDistance1;
+    float nearestPotionDistance;
 
     private void Awake()
     {
@@ -115,14 +115,14 @@ public class AIManager : MonoBehaviour
         if (actives.Count > 0)
         {
             nearestPotion = actives[0].position;
-            nearestDistance1 = Vector2.Distance(actives[0].transform.position, humanPosition);
+            nearestPotionDistance = Vector2.Distance(actives[0].transform.position, humanPosition);
 
             for (int i = 1; i < actives.Count; i++)
             {
-                if (Vector2.Distance(actives[i].transform.position, humanPosition) < nearestDistance1)
+                if (Vector2.Distance(actives[i].transform.position, humanPosition) < nearestPotionDistance)
                 {
                     nearestPotion = actives[i].position;
-                    nearestDistance1 = Vector2.Distance(actives[i].transform.position, humanPosition);
+                    nearestPotionDistance = Vector2.Distance(actives[i].transform.position, humanPosition);
                 }
             }
         }
@@ -139,14 +139,14 @@ public class AIManager : MonoBehaviour
         if (actives.Count > 0)
         {
             nearestPotion = actives[0].position;
-            nearestDistance1 = Vector2.Distance(actives[0].transform.position, humanPosition);
+            nearestPotionDistance = Vector2.Distance(actives[0].transform.position, humanPosition);
 
             for (int i = 1; i < actives.Count; i++)
             {
-                if (Vector2.Distance(actives[i].transform.position, humanPosition) < nearestDistance1)
+                if (Vector2.Distance(actives[i].transform.position, humanPosition) < nearestPotionDistance)
                 {
                     nearestPotion = actives[i].position;
-                    nearestDistance1 = Vector2.Distance(actives[i].transform.position, humanPosition);
+                    nearestPotionDistance = Vector2.Distance(actives[i].transform.position, humanPosition);
                 }
             }
         }

@@ -217,18 +217,18 @@ public class Brain : MonoBehaviour
             }
 
             //Rotating
-            float rotationLerpMultipiler = 0;
+            float rotationLerpMultiplier = 0;
 
             // Turn speed is rerolled every frame. It is 5–8 while playerTargeter is set, while
             // committed or in the tutorial, and 3–6 otherwise. At 5, a full lerp takes about 0.2
             // s.
             if (ownerHuman.playerTargeter || isTargetFixed || state == AIState.Tutorial)
             {
-                rotationLerpMultipiler = Random.Range(5f, 8f);
+                rotationLerpMultiplier = Random.Range(5f, 8f);
             }
             else
             {
-                rotationLerpMultipiler = Random.Range(3f, 6f);
+                rotationLerpMultiplier = Random.Range(3f, 6f);
             }
 
             // Without lerp, the facing snaps straight to NewDirection.
@@ -265,7 +265,7 @@ public class Brain : MonoBehaviour
                 {
                     if (rotateLerpT < 1)
                     {
-                        rotateLerpT += Time.deltaTime * rotationLerpMultipiler;
+                        rotateLerpT += Time.deltaTime * rotationLerpMultiplier;
 
                         // A lerp between unit vectors is shorter midway, so it is normalized
                         // again. For example, right to up at t = 0.5 gives (0.5, 0.5), which
@@ -302,8 +302,8 @@ public class Brain : MonoBehaviour
         // The angle from +x to lastDirection is 0–180; a negative cross z means clockwise, so the
         // angle becomes 360 minus it. Adding 90 makes the body's -up axis point along
         // lastDirection. Right gives 90, up gives 180, and down gives 270 + 90 = 360.
-        cross = Vector3.Cross(new Vector2(1, 0), lastDirection);
-        angle = Vector2.Angle(new Vector2(1, 0), lastDirection);
+        cross = Vector3.Cross(Vector2.right, lastDirection);
+        angle = Vector2.Angle(Vector2.right, lastDirection);
 
         if (cross.z < 0)
         {

@@ -659,16 +659,16 @@ public class DeadPanel : Panel
         }	
 		
 		
-		Transform[] components3 = defaultPlayButton.transform.GetComponentsInChildren<Transform>();
-		for (int h = 0; h < components3.Length; h++)
+		Transform[] playButtonTransforms = defaultPlayButton.transform.GetComponentsInChildren<Transform>();
+		for (int h = 0; h < playButtonTransforms.Length; h++)
         {
-			Debug.Log("开始按钮1"+components3[h].name+h);
-			if (components3[h].GetComponent<Text>() != null)
+			Debug.Log("开始按钮1"+playButtonTransforms[h].name+h);
+			if (playButtonTransforms[h].GetComponent<Text>() != null)
 			{
-				Debug.Log("文本" + components3[h].GetComponent<Text>().text);
-				if (components3[h].GetComponent<Text>().text == "Enter a nickname...")
+				Debug.Log("文本" + playButtonTransforms[h].GetComponent<Text>().text);
+				if (playButtonTransforms[h].GetComponent<Text>().text == "Enter a nickname...")
 				{
-					components3[h].GetComponent<Text>().text = "输入您的昵称...";
+					playButtonTransforms[h].GetComponent<Text>().text = "输入您的昵称...";
 				}
 			}
         }	
@@ -677,10 +677,10 @@ public class DeadPanel : Panel
 	private void TransformUIPosition()
 	{
 		
-		GameObject nse = GameObject.Find("MiddlePart");
-		if (nse != null)
+		GameObject middlePart = GameObject.Find("MiddlePart");
+		if (middlePart != null)
         {
-            nse.transform.FindChild("NameInputField").gameObject.SetActive(false);
+            middlePart.transform.FindChild("NameInputField").gameObject.SetActive(false);
         }
 		
 		Debug.Log("dev------移动ui");

@@ -53,7 +53,7 @@ public class GamePanel : Panel
         tutorialWebMouseRightClick, tutorialWebMouseDefault;
 
     private float gameButtonTutorialSizeDelta = 1.2f;
-    private WaitForSeconds tutorialButtonsWSF = new WaitForSeconds(0.15f);
+    private WaitForSeconds tutorialButtonsWFS = new WaitForSeconds(0.15f);
     private WaitForSeconds webTutorialWFS = new WaitForSeconds(0.35f);
 
     private GameObject attackButtonObject, takeScreenshotButtonObject, joystickObject, gameOverIndicatorObject,
@@ -202,13 +202,13 @@ public class GamePanel : Panel
 
     private IEnumerator ResetAttackButton()
     {
-        yield return tutorialButtonsWSF;
+        yield return tutorialButtonsWFS;
         attackButtonRectTransform.sizeDelta = attackButtonDefaultSize;
     }
 
     private IEnumerator ResetSkillButton()
     {
-        yield return tutorialButtonsWSF;
+        yield return tutorialButtonsWFS;
         skillButtonRectTransform.localScale = skillButtonDefaultScale;
         skillButtonRectTransform.sizeDelta = skillButtonDefaultSize;
     }

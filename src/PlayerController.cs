@@ -112,7 +112,7 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     List<Transform> activeObjects;
     float distanceToNearest;
-    Transform currentObject;
+    Transform previousNearest;
     
     void Awake()
     {
@@ -422,7 +422,7 @@ public class PlayerController : MonoBehaviour
         // If healthPotionsList have some list element
         if (activeObjects.Count > 0)
         {
-            currentObject = nearestHealthPotion;
+            previousNearest = nearestHealthPotion;
             nearestHealthPotion = activeObjects[0];
             nearestObjectPosition = nearestHealthPotion.position;
             distanceToNearest = Vector2.Distance(activeObjects[0].transform.position, transform.position);
@@ -439,7 +439,7 @@ public class PlayerController : MonoBehaviour
             // call; otherwise it is left alone.
             if (lastNearestHealthPotion != nearestHealthPotion)
             {
-                lastNearestHealthPotion = currentObject;
+                lastNearestHealthPotion = previousNearest;
             }
         }
     }
@@ -492,7 +492,7 @@ public class PlayerController : MonoBehaviour
         // If cratesList have some list element
         if (activeObjects.Count > 0)
         {
-            currentObject = nearestCrate;
+            previousNearest = nearestCrate;
             nearestCrate = activeObjects[0];
             nearestObjectPosition = nearestCrate.position;
             distanceToNearest = Vector2.Distance(activeObjects[0].transform.position, transform.position);
@@ -507,7 +507,7 @@ public class PlayerController : MonoBehaviour
             }
             if ((lastNearestCrate = nearestCrate))
             {
-                lastNearestCrate = currentObject;
+                lastNearestCrate = previousNearest;
             }
         }
     }

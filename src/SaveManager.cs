@@ -102,8 +102,8 @@ public class SaveManager : MonoBehaviour {
 	}
 	#endregion
 
-	public void SetFirstPlay(bool setBool) {
-		state.isFirstPlay = setBool;
+	public void SetFirstPlay(bool isFirstPlay) {
+		state.isFirstPlay = isFirstPlay;
 		Save();
 	}
 

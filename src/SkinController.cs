@@ -109,7 +109,7 @@ public class SkinController : MonoBehaviour
             s.pressedSprite = GameManager.Instance.tryButtonAdPressedSprite;
             b.spriteState = s;
         }
-        Awake111();
+        LocalizeTexts();
     }
 
     public IEnumerator InitializeSkin()
@@ -437,7 +437,7 @@ public class SkinController : MonoBehaviour
         }
     }
 
-    private void Awake111()
+    private void LocalizeTexts()
     {
         equippedTextImage.GetComponentInChildren<Text>().text = "已装备";
 

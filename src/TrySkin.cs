@@ -46,7 +46,7 @@ public class TrySkin : MonoBehaviour
             stopTween.Kill();
     }
 
-    float FindClosestChoice(bool isFree)
+    float ChooseTargetRotation(bool isFree)
     {
         if(isFree)
         {
@@ -80,7 +80,7 @@ public class TrySkin : MonoBehaviour
                     isFreeTry = true;
                 }
 
-                stopTween = wheel.DOLocalRotate(new Vector3(0, 0, FindClosestChoice(isFreeTry)), spinStopTime, RotateMode.LocalAxisAdd).SetEase(Ease.OutCubic).OnComplete(() =>
+                stopTween = wheel.DOLocalRotate(new Vector3(0, 0, ChooseTargetRotation(isFreeTry)), spinStopTime, RotateMode.LocalAxisAdd).SetEase(Ease.OutCubic).OnComplete(() =>
                 {
                     if(isFreeTry)
                     {
