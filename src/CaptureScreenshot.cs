@@ -30,7 +30,7 @@ public class CaptureScreenshot : MonoBehaviour
     public IEnumerator TakeScreenshotCoroutine(ScreenshotType screenshotType)
     {
         isDone = false;
-        // The frame is read back once it is drawn.
+        // Waits until the frame has been drawn.
         yield return new WaitForEndOfFrame();
 
         ScreenshotTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);

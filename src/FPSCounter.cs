@@ -10,7 +10,7 @@ public class FPSCounter : MonoBehaviour
 {
 	Text fpsText;
 
-	private float totalDeltaTime, frameDeltaTime; // Time.deltaTime
+	private float totalDeltaTime, frameDeltaTime; // Time.unscaledDeltaTime
 	private float avgMSec, avgFps; // "average" of all frames from beginning
 	private float frameMSec, frameFps; // "this" frame's ms and FPS
 

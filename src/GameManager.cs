@@ -2708,7 +2708,7 @@ public class GameManager : MonoBehaviour
 				}
 			}
 		}  
-		//功能1：判断广告播放状态
+		//判断广告播放状态
         void FixedUpdate()
         {
             if (GalroMexSDKManager.isAdClose )
