@@ -377,12 +377,10 @@ public class GalroMexSDKManager : MonoBehaviour
         };
         nativeAd.CreateChannelAds(nodeIndex);
         // Nodes 7 and 8 get no handlers and are shown only through ShowAllInterstitialAd.
-        string nodeIndex7 = "7";
         nativeAd7 = new ChannelAdsClient();
-        nativeAd7.CreateChannelAds(nodeIndex7);
-        string nodeIndex8 = "8";
+        nativeAd7.CreateChannelAds("7");
         nativeAd8 = new ChannelAdsClient();
-        nativeAd8.CreateChannelAds(nodeIndex8);
+        nativeAd8.CreateChannelAds("8");
     }
 
     public void TrackEvent(string event_name, string event_type)
@@ -448,14 +446,14 @@ public class GalroMexSDKManager : MonoBehaviour
 
     public void ShowAllInterstitialAd()
     {
-        // Each entry is a node index; Next(k.Length) picks uniformly from 0 to 4, e.g. 3 gives
-        // k[3] = 7 and shows nativeAd7.
-        int[] k = new int[] {2, 3, 6, 7, 8 };
+        // Each entry is a node index; Next(nodeIndices.Length) picks uniformly from 0 to 4, e.g. 3
+        // gives nodeIndices[3] = 7 and shows nativeAd7.
+        int[] nodeIndices = new int[] {2, 3, 6, 7, 8 };
 
-        System.Random ran = new System.Random();
-int RandKey = ran.Next(k.Length);
+        System.Random random = new System.Random();
+        int randomIndex = random.Next(nodeIndices.Length);
 
-        switch (k[RandKey])
+        switch (nodeIndices[randomIndex])
         {
             case 2:
                 interstitial.ShowChannelAds();

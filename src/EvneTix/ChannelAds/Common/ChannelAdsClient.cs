@@ -16,7 +16,7 @@ namespace EvneTix.ChannelAds.Common
         /// <summary>
         /// Set once in the constructor and used by every request and pass-through method below.
         /// </summary>
-        private AndroidJavaObject AdsView;
+        private AndroidJavaObject channelAdsClient;
 
         /// <summary>
         /// Events typed with EventArgs may receive either EventArgs.Empty or an
@@ -46,7 +46,7 @@ namespace EvneTix.ChannelAds.Common
             // client can report back through the on… methods. This only works on Android, where
             // the UnityPlayer class exists.
             AndroidJavaObject _currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
-            AdsView = new AndroidJavaObject("com.calralor.channelAds.ChannelAdsClient", _currentActivity, this);
+            channelAdsClient = new AndroidJavaObject("com.calralor.channelAds.ChannelAdsClient", _currentActivity, this);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace EvneTix.ChannelAds.Common
         {
             // The array's elements become the Java method's arguments, so their count and types
             // must match a CreateChannelAds signature on the Java side.
-            AdsView.Call("CreateChannelAds", adUnitId);
+            channelAdsClient.Call("CreateChannelAds", adUnitId);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace EvneTix.ChannelAds.Common
         /// </summary>
         public void LoadChannelAds()
         {
-            AdsView.Call("LoadChannelAds");
+            channelAdsClient.Call("LoadChannelAds");
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace EvneTix.ChannelAds.Common
         public bool IsLoaded()
         {
             // A synchronous JNI call: it returns once the Java method has produced its boolean.
-            return AdsView.Call<bool>("IsLoaded");
+            return channelAdsClient.Call<bool>("IsLoaded");
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace EvneTix.ChannelAds.Common
         /// <returns></returns>
         public bool IsCanShow()
         {
-            return AdsView.Call<bool>("IsCanShow");
+            return channelAdsClient.Call<bool>("IsCanShow");
         }
 
         /// <summary>
@@ -105,14 +105,14 @@ namespace EvneTix.ChannelAds.Common
         /// </summary>
         public void ShowChannelAds()
         {
-            AdsView.Call("ShowChannelAds");
+            channelAdsClient.Call("ShowChannelAds");
         }
 
         public void ShowChannelAds(string node)
         {
             // Same Java method name as the parameterless overload; the single string argument
             // selects the Java overload taking one parameter.
-            AdsView.Call("ShowChannelAds", new object[] { node });
+            channelAdsClient.Call("ShowChannelAds", new object[] { node });
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace EvneTix.ChannelAds.Common
         /// </summary>
         public void HideChannelAds()
         {
-            AdsView.Call("HideChannelAds");
+            channelAdsClient.Call("HideChannelAds");
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace EvneTix.ChannelAds.Common
         /// </summary>
         public void DestroyChannelAds()
         {
-            AdsView.Call("DestroyChannelAds");
+            channelAdsClient.Call("DestroyChannelAds");
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace EvneTix.ChannelAds.Common
         /// <returns>中介方的类名</returns>
         public string MediationAdapterClassName()
         {
-            return AdsView.Call<string>("MediationAdapterClassName");
+            return channelAdsClient.Call<string>("MediationAdapterClassName");
         }
 
 
@@ -335,7 +335,7 @@ namespace EvneTix.ChannelAds.Common
         }
         public T Call<T>(string _methodName, object[] _content)
         {
-            return AdsView.Call<T>(_methodName, _content);
+            return channelAdsClient.Call<T>(_methodName, _content);
         }
 
         public void Call(string _methodName)
@@ -344,7 +344,7 @@ namespace EvneTix.ChannelAds.Common
         }
         public void Call(string _methodName, object[] _content)
         {
-            AdsView.Call(_methodName, _content);
+            channelAdsClient.Call(_methodName, _content);
         }
 
 

@@ -47,9 +47,8 @@ namespace EvneTix.ChannelSDK.Common
             // The native control needs the running activity, read from UnityPlayer's static
             // currentActivity field, and this proxy as its listener; both go to its constructor in
             // that order.
-            AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-            channelClient = new AndroidJavaObject("com.calralor.channelSDK.Android.ChannelControl", jo, this);
+            AndroidJavaObject currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+            channelClient = new AndroidJavaObject("com.calralor.channelSDK.Android.ChannelControl", currentActivity, this);
         }
 
         public void OnExit()
@@ -201,13 +200,13 @@ namespace EvneTix.ChannelSDK.Common
         /// Unlike the failure callbacks, this raises the event first and logs afterwards; the
         /// received string is passed through unchanged as Message.
         /// </summary>
-        public void onPurchaseSuccess(string error)
+        public void onPurchaseSuccess(string message)
         {
 
             if (OnPurchaseSuccess != null)
             {
                 PurchaseResultEventArgs e = new PurchaseResultEventArgs();
-                e.Message = error;
+                e.Message = message;
                 OnPurchaseSuccess(this, e);
 
             }
