@@ -107,7 +107,7 @@ namespace DalraVo.GDPRService
                 autoBlock = true;
                 if(isShown && block != null)
                 {
-                    block.gameObject.SetActive(true);
+                    block.SetActive(true);
                 }
             }
             else
@@ -115,7 +115,7 @@ namespace DalraVo.GDPRService
                 autoBlock = false;
                 if(block != null)
                 {
-                    block.gameObject.SetActive(false);
+                    block.SetActive(false);
                 }
             }
         }
@@ -206,7 +206,7 @@ namespace DalraVo.GDPRService
             isShown = true;
             if(autoBlock && block != null)
             {
-                block.gameObject.SetActive(true);
+                block.SetActive(true);
             }
         }
 
@@ -244,7 +244,7 @@ namespace DalraVo.GDPRService
 
             if(block != null)
             {
-                block.gameObject.SetActive(false);
+                block.SetActive(false);
             }
         }
     }

@@ -170,7 +170,7 @@ namespace DalraVo.GDPRService
 
                 if (PlayerPrefs.GetInt(COMPLIANT, 0) == 1) ShowDialogsIfNeeded();
 
-                if (GetUTCTimeAsMilliseconds() - Convert.ToInt64(PlayerPrefs.GetString(LAST_UPDATE)) > (long)604800000)
+                if (GetUTCTimeAsMilliseconds() - Convert.ToInt64(PlayerPrefs.GetString(LAST_UPDATE)) > 604800000)
                 {
                     if (PlayerPrefs.GetInt(COMPLIANT) == 0)
                     {
@@ -778,8 +778,7 @@ namespace DalraVo.GDPRService
 
         private long GetUTCTimeAsMilliseconds()
         {
-            DateTime dateTime = DateTime.Now;
-            return (long)(dateTime.ToUniversalTime() - UnixEpoch).TotalMilliseconds;
+            return (long)(DateTime.Now.ToUniversalTime() - UnixEpoch).TotalMilliseconds;
         }
 
         private void HandleAdvertisingIdentifierCallback(string advertisingID, bool trackingEnabled, string errorMsg)
