@@ -103,11 +103,11 @@ public class SkinController : MonoBehaviour
         GameManager.OnMobileNetworkChanged += CheckInternet;
         if (tryButton != null)
         {
-            var b = tryButton.GetComponentInChildren<Button>();
-            b.image.sprite = GameManager.Instance.tryButtonAdSprite;
-            var s = b.spriteState;
-            s.pressedSprite = GameManager.Instance.tryButtonAdPressedSprite;
-            b.spriteState = s;
+            var button = tryButton.GetComponentInChildren<Button>();
+            button.image.sprite = GameManager.Instance.tryButtonAdSprite;
+            var spriteState = button.spriteState;
+            spriteState.pressedSprite = GameManager.Instance.tryButtonAdPressedSprite;
+            button.spriteState = spriteState;
         }
         LocalizeTexts();
     }
